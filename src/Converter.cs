@@ -1,0 +1,185 @@
+/*
+ * Four WPF binding converters. The two Boolean ones invert the value in both directions, so a
+ * binding shows the opposite of a flag. The two enum ones turn an AnimationSpeed or AnimationSize
+ * into a per-option Boolean, as radio buttons bound to one property need, and turn true back into
+ * the option passed as ConverterParameter.
+ */
+using System;
+using System.Windows.Data;
+using System.Globalization;
+using System.Windows;
+
+namespace VirtualCamera
+{
+    /// <summary>
+    /// Converter class for Taskbar.
+    /// </summary>
+    public class IsTaskbarConverter : IValueConverter
+    {
+        #region IValueConverter 成员
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // The bound value must be a bool, or this cast throws. true gives false and false
+            // gives true.
+            bool isSelected = (bool)value;
+            if (isSelected)
+            {
+                return false;
+            }
+            else
+            {
+                return true;
+            }
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            bool isSelected = (bool)value;
+            return (isSelected ? false : true);
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Converter class for Preview.
+    /// </summary>
+    public class IsExitConverter : IValueConverter
+    {
+        #region IValueConverter 成员
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            bool isSelected = (bool)value;
+            return (isSelected ? false : true);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Identical to Convert, so the inversion is symmetric for two-way bindings.
+            bool isSelected = (bool)value;
+            return (isSelected ? false : true);
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// Converter class for animation speed.
+    /// </summary>
+    public class AnimationSpeedConverter : IValueConverter
+    {
+        #region IValueConverter 成员
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // ConverterParameter must be a boxed AnimationSpeed; a plain string from markup would
+            // fail this cast.
+            AnimationSpeed param = (AnimationSpeed)value;
+            AnimationSpeed param_current = (AnimationSpeed)parameter;
+            // Only the three named speeds can match. With value Normal and parameter Normal the
+            // result is true, and with value Fast and parameter Normal it is false. None never
+            // yields true, even when both are None.
+            if (param_current == AnimationSpeed.Slow && param == AnimationSpeed.Slow)
+            {
+                return true;
+            }
+            else if (param_current == AnimationSpeed.Normal && param == AnimationSpeed.Normal)
+            {
+                return true;
+            }
+            else if (param_current == AnimationSpeed.Fast && param == AnimationSpeed.Fast)
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            bool value_bool = (bool)value;
+            AnimationSpeed param_current = (AnimationSpeed)parameter;
+
+            // A checked control returns its own option. When the control is unchecked, or the
+            // parameter is None, the source is set to None rather than left unchanged.
+            if (value_bool)
+            {
+                if (param_current == AnimationSpeed.Slow)
+                {
+                    return AnimationSpeed.Slow;
+                }
+                else if (param_current == AnimationSpeed.Normal)
+                {
+                    return AnimationSpeed.Normal;
+                }
+                else if (param_current == AnimationSpeed.Fast)
+                {
+                    return AnimationSpeed.Fast;
+                }
+            }
+
+            return AnimationSpeed.None;
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Converter class for animation size.
+    /// </summary>
+    public class AnimationSizeConverter : IValueConverter
+    {
+        #region IValueConverter 成员
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            AnimationSize param = (AnimationSize)value;
+            AnimationSize param_current = (AnimationSize)parameter;
+            // Same rule as the speed converter: true only when value and parameter are the same
+            // one of Small, Medium or Large.
+            if (param_current == AnimationSize.Small && param == AnimationSize.Small)
+            {
+                return true;
+            }
+            else if (param_current == AnimationSize.Medium && param == AnimationSize.Medium)
+            {
+                return true;
+            }
+            else if (param_current == AnimationSize.Large && param == AnimationSize.Large)
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            bool value_bool = (bool)value;
+            AnimationSize param_current = (AnimationSize)parameter;
+
+            // true maps back to the parameter's size; false, or a parameter of None, writes None
+            // to the source.
+            if (value_bool)
+            {
+                if (param_current == AnimationSize.Small)
+                {
+                    return AnimationSize.Small;
+                }
+                else if (param_current == AnimationSize.Medium)
+                {
+                    return AnimationSize.Medium;
+                }
+                else if (param_current == AnimationSize.Large)
+                {
+                    return AnimationSize.Large;
+                }
+            }
+
+            return AnimationSize.None;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using VirtualCamera.UICore;
+
+namespace VirtualCamera
+{
+    /// <summary>
+    /// Editing Action Events.
+    /// </summary>
+    public class EditingActionEvent : CompositePresentationEvent<EditingActionEventArgs>
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Windows.Markup;
+using System.Security.Cryptography;
+using System.IO;
+
+namespace VirtualCamera.Serialization
+{
+    public class CacheHelper
+    {
+
+        public static string GetCacheFileName(string file)
+        {
+            return GetMD5String(file);
+        }
+
+        private static string GetMD5String(string file)
+        {
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
+            String str = BitConverter.ToString(md5.ComputeHash(fs));
+            fs.Close();
+            return str;
+        }
+    }
+}
