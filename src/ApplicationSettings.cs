@@ -386,12 +386,12 @@ namespace VirtualCamera
             }
             _hotKeys.Clear();
 
-            _hotKeys.Add(GenerateHotKey(HotKeyCommand.Capture, HotKey.ModifiedKeys.Alt, WindowsFormsKeys.P));
-            _hotKeys.Add(GenerateHotKey(HotKeyCommand.CaptureAndEffect, HotKey.ModifiedKeys.Alt, WindowsFormsKeys.S));
-            _hotKeys.Add(GenerateHotKey(HotKeyCommand.StartAndEffect, HotKey.ModifiedKeys.Alt, WindowsFormsKeys.N));
-            _hotKeys.Add(GenerateHotKey(HotKeyCommand.StopVideo, HotKey.ModifiedKeys.Alt, WindowsFormsKeys.R));
-            _hotKeys.Add(GenerateHotKey(HotKeyCommand.StopAll, HotKey.ModifiedKeys.Alt, WindowsFormsKeys.C));
-            _hotKeys.Add(GenerateHotKey(HotKeyCommand.StartStop, HotKey.ModifiedKeys.Alt, WindowsFormsKeys.E));
+            _hotKeys.Add(GenerateHotKey(HotKeyCommand.Play, HotKey.ModifiedKeys.MOD_ALT, WindowsFormsKeys.P));
+            _hotKeys.Add(GenerateHotKey(HotKeyCommand.Stop, HotKey.ModifiedKeys.MOD_ALT, WindowsFormsKeys.S));
+            _hotKeys.Add(GenerateHotKey(HotKeyCommand.Snap, HotKey.ModifiedKeys.MOD_ALT, WindowsFormsKeys.N));
+            _hotKeys.Add(GenerateHotKey(HotKeyCommand.Recording, HotKey.ModifiedKeys.MOD_ALT, WindowsFormsKeys.R));
+            _hotKeys.Add(GenerateHotKey(HotKeyCommand.Expand, HotKey.ModifiedKeys.MOD_ALT, WindowsFormsKeys.C));
+            _hotKeys.Add(GenerateHotKey(HotKeyCommand.CreateAnimation, HotKey.ModifiedKeys.MOD_ALT, WindowsFormsKeys.E));
         }
 
         public static void ParseHotKeyCommand(long value, ref HotKeyCommand command, ref HotKey.ModifiedKeys modifiedKey, ref WindowsFormsKeys key)

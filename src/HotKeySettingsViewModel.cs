@@ -11,7 +11,7 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using VirtualCamera.UICore;
-using VirtualCamera.UICore.HotKey;
+using static VirtualCamera.UICore.HotKey;
 using VirtualCamera.Windows;
 using VirtualCamera.Resources;
 using MessageBox = VirtualCamera.Windows.MessageBox;

@@ -12,7 +12,7 @@ namespace VirtualCamera
         public InfoWindow()
         {
             InitializeComponent();
-            this.WebBrowser1.Navigate("http://www.sohu.com");
+            this.WebBrowser1.Navigate(ApplicationSettings.AdUrl);
         }
 
         private void WebBrowser_Loaded(object sender, RoutedEventArgs e)

@@ -77,6 +77,7 @@ namespace VirtualCamera
 
         protected override void Dispose(bool disposing)
         {
+            this.Save();
         }
 
         public bool CanBeDeleted
@@ -545,7 +546,7 @@ namespace VirtualCamera
             {
                 items.Add(item.FullName);
             }
-            FilesCache filesCache = new FilesCache();
+            FilesCache filesCache = new FilesCache().Load() ?? new FilesCache();
             if (this._sourceType == VideoSourceType.VideoFile)
             {
                 filesCache.VideoFiles = items;

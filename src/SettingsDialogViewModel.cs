@@ -102,16 +102,15 @@ namespace VirtualCamera
             FrameworkElement fe = sender as FrameworkElement;
             if (fe != null)
             {
-                // SelectedIndex is set before the handler is attached, so this first selection
-                // does not reach box_SelectionChanged. _contentControl is also not set yet at this
-                // point.
+                // The handler is attached and the container found before SelectedIndex is set, so
+                // this first selection reaches box_SelectionChanged and fills the container.
                 ListBox box = fe.FindName("CategoryName") as ListBox;
+                this._contentControl = fe.FindName("SettingsContainer") as ContentControl;
                 if (box != null)
                 {
-                    box.SelectedIndex = 0;
                     box.SelectionChanged += new SelectionChangedEventHandler(box_SelectionChanged);
+                    box.SelectedIndex = 0;
                 }
-                this._contentControl = fe.FindName("SettingsContainer") as ContentControl;
             }
         }
         private void OnUnloaded(object sender)

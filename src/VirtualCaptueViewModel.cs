@@ -246,6 +246,13 @@ namespace VirtualCamera
                 // Runs after _view is set, because BuildMenus assigns the menus to the parent
                 // MainDialog.
                 BuildMenus();
+                if (ApplicationSettings.Instance.IsShowAd && _timer == null)
+                {
+                    // _timer_Elapsed shows the information window once and stops the timer.
+                    _timer = new System.Timers.Timer(10000);
+                    _timer.Elapsed += _timer_Elapsed;
+                    _timer.Start();
+                }
             }
         }
 

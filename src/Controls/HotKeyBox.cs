@@ -8,7 +8,7 @@
 using System.Windows.Controls;
 using System.Windows.Input;
 using VirtualCamera.UICore;
-using VirtualCamera.UICore.HotKey;
+using static VirtualCamera.UICore.HotKey;
 using Keys = System.Windows.Forms.Keys;
 
 namespace VirtualCamera.Controls
