@@ -102,12 +102,8 @@ namespace VirtualCamera
             // Init on the engine comes first, so the render method and callback below are set on
             // an initialised engine.
             _editingEngine.Init();
-            // Only EVR is sent to the engine; any other method leaves the engine's own default
-            // rendering in place, and the window handle is then not passed on.
-            if (method == VideoRenderMethod.EVR)
-            {
-                _editingEngine.SetRenderMethod(VideoRenderMethod.EVR, null, windowHandle);
-            }
+            // The requested render method is sent with the window handle that rendering targets.
+            _editingEngine.SetRenderMethod(method, null, windowHandle);
 
             // Registers this object for engine events, so OnEditingEvent starts receiving status
             // changes from here on.

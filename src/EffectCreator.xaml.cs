@@ -23,7 +23,6 @@ namespace VirtualCamera
             : base()
         {
             InitializeComponent();
-            DataContext = this;
 
             _effectTypes = new ObservableCollection<string>();
             _effectTypes.Add(VirtualCamera.Resources.CaptureStrings.GetString("CaptureUI.Animation"));
@@ -32,6 +31,7 @@ namespace VirtualCamera
             _effectTypes.Add(VirtualCamera.Resources.CaptureStrings.GetString("CaptureUI.Border"));
             _effectTypes.Add(VirtualCamera.Resources.CaptureStrings.GetString("CaptureUI.Scene"));
             _effectTypes.Add(VirtualCamera.Resources.CaptureStrings.GetString("CaptureUI.Distortion"));
+            DataContext = this;
 
             this.FileSelector.OnTextChanged += new FileSelector.OnTextChangedEvent(FileSelector_OnTextChanged);
             this.EffectTypesBox.SelectionChanged += new SelectionChangedEventHandler(EffectTypesBox_SelectionChanged);

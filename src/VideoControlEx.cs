@@ -37,7 +37,7 @@ namespace VirtualCamera
         {
             long filelength = (long)value;
             // Lengths of 0 or -5 both give 1, so the maximum never drops below 1.
-            return Math.Max(1, filelength);
+            return (double)Math.Max(1, filelength);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

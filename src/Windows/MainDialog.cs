@@ -157,7 +157,7 @@ namespace VirtualCamera.Windows
 
             if (_mainMenu != null)
             {
-                this._mainMenu.IsVisibleChanged += _mainMenu_IsVisibleChanged;
+                this._mainMenu.IsVisibleChanged -= _mainMenu_IsVisibleChanged;
             }
             this._mainMenu = this.GetTemplateChild("MainMenu") as ContextMenu;
             this._mainMenu.IsVisibleChanged += new DependencyPropertyChangedEventHandler(_mainMenu_IsVisibleChanged);
