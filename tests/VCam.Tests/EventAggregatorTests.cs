@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using VirtualCamera;
 using VirtualCamera.UICore;
 using Xunit;
@@ -93,6 +94,30 @@ namespace VCam.Tests
             Assert.False(subscriber.IsAlive);
             statusEvent.Publish(new EditingStatusEventArgs(EditingStatus.Stop));
             Assert.Single(sink);
+        }
+
+        [Fact]
+        public void BackgroundSubscriberIsCalledOffThePublisherThread()
+        {
+            EditingStatusEvent statusEvent = new EventAggregator().GetEvent<EditingStatusEvent>();
+            int publisherThread = Thread.CurrentThread.ManagedThreadId;
+            int handlerThread = publisherThread;
+            EditingStatus received = EditingStatus.Unknown;
+            using (ManualResetEventSlim handled = new ManualResetEventSlim())
+            {
+                statusEvent.Subscribe(args =>
+                {
+                    handlerThread = Thread.CurrentThread.ManagedThreadId;
+                    received = args.Status;
+                    handled.Set();
+                }, ThreadOption.BackgroundThread, true);
+
+                statusEvent.Publish(new EditingStatusEventArgs(EditingStatus.EndOfStream));
+
+                Assert.True(handled.Wait(5000));
+            }
+            Assert.Equal(EditingStatus.EndOfStream, received);
+            Assert.NotEqual(publisherThread, handlerThread);
         }
     }
 }
