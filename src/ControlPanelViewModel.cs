@@ -383,7 +383,7 @@ namespace VirtualCamera
                 {
                     if(ApplicationSettings.Instance.DefaultAudioDevice == CaptureStrings.Auto || string.IsNullOrEmpty(ApplicationSettings.Instance.DefaultAudioDevice))
                     {
-                        if(string.IsNullOrEmpty(_currentOpenedFile)) 
+                        if(string.IsNullOrEmpty(_currentOpenedFile) || IsImage()) 
                         {
                            int count = EditingEngineWrapper.Instance.GetAudioCaptureDeviceCount();
                            if(count > 0) 

@@ -57,9 +57,9 @@ namespace VirtualCamera
                     // Check in case adding asset several times
                     foreach (VideoEffectItemViewModel exist in Children)
                     {
-                        // An asset already listed (compared with ==) ends the handler, so repeated
-                        // adds of one asset keep a single entry.
-                        if (exist.Asset == effectAsset)
+                        // An effect already listed (same GUID) ends the handler, so repeated
+                        // adds of one effect keep a single entry.
+                        if (exist.GUID == effectAsset.GUID)
                         {
                             return;
                         }
