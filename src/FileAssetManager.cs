@@ -92,6 +92,7 @@ namespace VirtualCamera
             _worker = new BackgroundWorker();
             _worker.DoWork += new DoWorkEventHandler(_worker_DoWork);
             _worker.ProgressChanged += new ProgressChangedEventHandler(_worker_ProgressChanged);
+            _worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(_worker_RunWorkerCompleted);
             _worker.WorkerSupportsCancellation = true;
             // Progress reporting must be on, or ReportProgress throws an
             // InvalidOperationException.
@@ -103,7 +104,8 @@ namespace VirtualCamera
 
         /// <summary>
         /// A request added while the worker is busy is picked up by the running loop, because
-        /// DoWork reads the queue again after finishing each request.
+        /// DoWork reads the queue again after finishing each request, or else by
+        /// _worker_RunWorkerCompleted.
         /// </summary>
         public void AddFiles(FilesAddingRequest request)
         {
@@ -128,6 +130,21 @@ namespace VirtualCamera
             if (assetcreatedProgressEventArgs != null && assetcreatedProgressEventArgs.Request != null)
             {
                 assetcreatedProgressEventArgs.Request.NotifyProgressChanged(e.ProgressPercentage, assetcreatedProgressEventArgs);
+            }
+        }
+
+        /// <summary>
+        /// A request added after the loop found the queue empty, while the worker still counted as
+        /// busy, is started here.
+        /// </summary>
+        void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            lock (_locker)
+            {
+                if (_requests.Count > 0)
+                {
+                    _worker.RunWorkerAsync();
+                }
             }
         }
 

@@ -108,11 +108,11 @@ namespace VirtualCamera
                                 if (box != null)
                                 {
                                     string value = box.SelectedItem as string;
+                                    string friendlyName = GetFriendlyName(args.Parameter as string);
                                     GetWebcams();
 
                                     if (Webcams.Count > 0)
                                     {
-                                        string friendlyName = GetFriendlyName(args.Parameter as string);
                                         if (value == friendlyName)
                                         {
                                             box.SelectedIndex = 0;
@@ -149,6 +149,11 @@ namespace VirtualCamera
                     {
                         string value = box.SelectedValue as string;
                         string monikerName = GetMonikerName(value);
+                        if (monikerName != string.Empty)
+                        {
+                            ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Publish(new EditingActionEventArgs(EditingAction.Open, new SourceOpenArgs(SourceType.Camera, monikerName)));
+                            ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Publish(new EditingActionEventArgs(EditingAction.Play, null));
+                        }
                     }
                 }
             }

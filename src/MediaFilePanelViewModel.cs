@@ -208,6 +208,7 @@ namespace VirtualCamera
                                                       if (editStatus == EditingStatus.EndOfStream)
                                                       {
                                                           VideoItemViewModel playItem = null;
+                                                          CurrentPlayedItem = Children.IndexOf(Children.FirstOrDefault(c => (c as VideoItemViewModel).FullName == Parent.Parent.CurrentOpenedFile));
                                                           if (CurrentPlayedItem != -1 && CurrentPlayedItem < Children.Count - 1)
                                                           {
                                                               playItem = Children[CurrentPlayedItem + 1] as VideoItemViewModel;
@@ -503,6 +504,7 @@ namespace VirtualCamera
                     if (item != null && item.Thumbnail != null)
                     {
                         this.Children.Add(item);
+                        this.UpdateCommandsStatus();
                     }
                     else
                     {
