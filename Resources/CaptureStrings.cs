@@ -60,12 +60,9 @@ namespace VirtualCamera.Resources
             get { return GetString("CaptureUI.AlwaysOnTop"); }
         }
 
-        /// <summary>
-        /// Title of the animation settings page; "CaptureUI.Animation" is the effect kind.
-        /// </summary>
         public static string Animation
         {
-            get { return GetString("CaptureUI.AnimationSettings"); }
+            get { return GetString("CaptureUI.Animation"); }
         }
 
         public static string ApplicationName

@@ -52,6 +52,7 @@ namespace VirtualCamera
             _worker = new BackgroundWorker();
             _worker.DoWork += new DoWorkEventHandler(_worker_DoWork);
             _worker.ProgressChanged += new ProgressChangedEventHandler(_worker_ProgressChanged); 
+            _worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(_worker_RunWorkerCompleted);
             _worker.WorkerSupportsCancellation = true;
             _worker.WorkerReportsProgress = true;
         }
@@ -110,8 +111,9 @@ namespace VirtualCamera
 
         /// <summary>
         /// Enqueues under the lock, then starts the worker if it is idle. A worker that is already
-        /// running picks the request up on its next GetCurrentRequest call, so requests are served
-        /// in the order they were added.
+        /// running picks the request up on its next GetCurrentRequest call, or
+        /// _worker_RunWorkerCompleted starts it again, so requests are served in the order they were
+        /// added.
         /// </summary>
         public void AddEffectRequest(EffectRequest request)
         {
@@ -172,6 +174,21 @@ namespace VirtualCamera
             }  
         }
 
+        /// <summary>
+        /// A request added after the loop found the queue empty, while the worker still counted as
+        /// busy, is started here.
+        /// </summary>
+        private void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            lock (_locker)
+            {
+                if (this._requests.Count > 0)
+                {
+                    _worker.RunWorkerAsync();
+                }
+            }
+        }
+
         private void _worker_DoWork(object sender, DoWorkEventArgs e)
         {
             
@@ -197,8 +214,8 @@ namespace VirtualCamera
                         if (param == null)
                         { 
                             // A request without an EnumEffectParam leaves the whole loop. Any
-                            // requests still queued stay there until the next AddEffectRequest
-                            // starts the worker again.
+                            // requests still queued are started again by
+                            // _worker_RunWorkerCompleted.
                             break;
                         } 
 

@@ -315,14 +315,14 @@ namespace VirtualCamera
         {
             // Matching is by the text ApplicationSettings.ConvertKeyToKeys shows for a key, the form
             // the hot-key boxes hold, ignoring case and surrounding spaces. The text is compared
-            // with that of each Keys value from 0 to 254 and the first hit is returned, so " p "
-            // gives Keys.P, "F5" gives Keys.F5 and "1" gives Keys.D1. Text that matches no Keys
-            // value in that range, including an empty key part, gives Keys.None.
+            // with that of each defined Keys value from 0 to 254 and the first hit is returned, so
+            // " p " gives Keys.P, "F5" gives Keys.F5 and "7" gives Keys.D7. Text that matches no
+            // Keys value in that range, including an empty key part, gives Keys.None.
             string cc = c.Trim();
             cc = cc.ToUpper();
             for (int i = 0; i <= 254; i++)
             {
-                if (cc == ApplicationSettings.ConvertKeyToKeys((Keys)i).ToUpper())
+                if (Enum.IsDefined(typeof(Keys), i) && cc == ApplicationSettings.ConvertKeyToKeys((Keys)i).ToUpper())
                 {
                     return (Keys)i;
                 }

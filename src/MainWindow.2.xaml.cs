@@ -148,12 +148,7 @@ namespace VirtualCamera
                     if (box.Items.Count > 0 && NeedToPlay())
                     {
                         string value = box.SelectedValue as string;
-                        string monikerName = GetMonikerName(value);
-                        if (monikerName != string.Empty)
-                        {
-                            ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Publish(new EditingActionEventArgs(EditingAction.Open, new SourceOpenArgs(SourceType.Camera, monikerName)));
-                            ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Publish(new EditingActionEventArgs(EditingAction.Play, null));
-                        }
+                        OpenWebcam(value);
                     }
                 }
             }
@@ -193,14 +188,19 @@ namespace VirtualCamera
                     string value = e.AddedItems[0] as string;
                     if (value != string.Empty && value != null)
                     {
-                        string monikerName = GetMonikerName(value);
-                        if (monikerName != string.Empty)
-                        {
-                            ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Publish(new EditingActionEventArgs(EditingAction.Open, new SourceOpenArgs(SourceType.Camera, monikerName)));
-                            ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Publish(new EditingActionEventArgs(EditingAction.Play, null));
-                        }
+                        OpenWebcam(value);
                     }
                 }
+            }
+        }
+
+        private void OpenWebcam(string friendlyName)
+        {
+            string monikerName = GetMonikerName(friendlyName);
+            if (monikerName != string.Empty)
+            {
+                ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Publish(new EditingActionEventArgs(EditingAction.Open, new SourceOpenArgs(SourceType.Camera, monikerName)));
+                ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Publish(new EditingActionEventArgs(EditingAction.Play, null));
             }
         }
 

@@ -21,10 +21,6 @@ namespace VirtualCamera
         {
             _asset = asset;
             CreateMenus();
-            if (asset.Type == MediaTypes.Animation)
-            {
-                OnCopyToQQ(null);
-            }
         }
 
         #region Properties And Commands
@@ -115,7 +111,7 @@ namespace VirtualCamera
             this.Menus.Add(new MenuItemSource(CaptureStrings.GetString("CaptureUI.DeleteFile"), textBrush, new DelegateCommand<object>(DeleteSelf)));
         }
 
-        private void OnCopyToQQ(object sender)
+        internal void OnCopyToQQ(object sender)
         {
             string html = string.Format("Version:0.9\r\nStartHTML:00000176\r\nEndHTML:00000326\r\nStartFragment:00000210\r\nEndFragment:00000290\r\nSourceURL:file:///C:/Develop/SOLDABEX/MIXER/playerAS3/bin/sharp-copy-test.html\r\n<html><body>\r\n<!--StartFragment-->\r\n<p><img src=\"file:///{0}\" /></p>\r\n<!--EndFragment-->\r\n</body>\r\n</html>\r\n", FullName.Replace("\\", "/"));
             Clipboard.SetText(html, TextDataFormat.Html);

@@ -20,7 +20,6 @@ namespace VirtualCamera
     public class OpusPanelContainerViewModel : BaseViewModel
     {
         #region Private fields
-        private ControlPanelViewModel _parent;
         private OpusPanelViewModel _pictures;
         private OpusPanelViewModel _animations;
         private OpusPanelViewModel _videos;
@@ -29,7 +28,6 @@ namespace VirtualCamera
         #region Constructor
         public OpusPanelContainerViewModel(ControlPanelViewModel parent)
         {
-            _parent = parent;
             _pictures = new OpusPanelViewModel("CaptureUI.Picture");
             _animations = new OpusPanelViewModel("CaptureUI.Animation");
             _videos = new OpusPanelViewModel("CaptureUI.Video");
@@ -42,14 +40,6 @@ namespace VirtualCamera
         #endregion
 
         #region Public properties
-        public ControlPanelViewModel Parent
-        {
-            get
-            {
-                return _parent;
-            }
-        }
-
         /// <summary>
         /// Gets the captured pictures.
         /// </summary>
@@ -119,7 +109,8 @@ namespace VirtualCamera
                         AddPicture(file);
                         break;
                     case OpusType.Animation:
-                        AddAnimation(file);
+                        // A new animation is copied for pasting; remembered ones are not.
+                        AddAnimation(file).OnCopyToQQ(null);
                         break;
                     case OpusType.Video:
                         AddVideos(new List<Uri> { new Uri(file) });
@@ -135,11 +126,13 @@ namespace VirtualCamera
             _pictures.Children.Add(new OpusItemViewModel(asset, _pictures));
         }
 
-        private void AddAnimation(string file)
+        private OpusItemViewModel AddAnimation(string file)
         {
             AnimationAsset asset = new AnimationAsset(new Uri(file));
             asset.Thumbnail = asset.FullName;
-            _animations.Children.Add(new OpusItemViewModel(asset, _animations));
+            OpusItemViewModel item = new OpusItemViewModel(asset, _animations);
+            _animations.Children.Add(item);
+            return item;
         }
 
         private void AddVideos(IList<Uri> files)
