@@ -20,8 +20,10 @@ namespace VirtualCamera
         static void Main()
         {
             mutex = new Mutex(false, "849209E0-7456-440A-947B-273337773675", out _isMutexCreated);
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(OnUnhandledExceptionHandling);
            
             App app = new App();
+            app.DispatcherUnhandledException += new System.Windows.Threading.DispatcherUnhandledExceptionEventHandler(Current_DispatcherUnhandledException);
             Application.LoadComponent(app, new Uri("/VCam;component/App.xaml", UriKind.Relative));
             LoadLanguage(app);
             app.Startup += new StartupEventHandler(app_Startup);

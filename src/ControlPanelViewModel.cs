@@ -584,6 +584,9 @@ namespace VirtualCamera
                     if (_currentAction == UserAction.Export)
                     {
                         StopExport();
+                        // The Stop status event comes after _currentAction is set to Preview
+                        // below, so the recorded video is announced here.
+                        ControlPanelViewModel.EventAggregator.GetEvent<OpusEvent>().Publish(new OpusEventArgs(OpusType.Video, _exportedFile));
                     }
                     // The parameter must be a SourceOpenArgs. Any other value becomes null here
                     // and fails on the next line.
@@ -635,15 +638,15 @@ namespace VirtualCamera
         }
 
         /// <summary>
-        /// True only if the opened file exists and its extension exactly matches one of the listed
-        /// forms. The match is case-sensitive, so ".JPG" returns false.
+        /// True only if the opened file exists and its extension matches one of the listed forms,
+        /// in any case, so ".JPG" is a picture too.
         /// </summary>
         private bool IsImage()
         {
             bool image = false;
             if (File.Exists(_currentOpenedFile))
             {
-                string ext = Path.GetExtension(_currentOpenedFile);
+                string ext = Path.GetExtension(_currentOpenedFile).ToLowerInvariant();
                 switch (ext)
                 {
                     case ".jpg":

@@ -130,13 +130,12 @@ namespace VirtualCamera
         /// </summary>
         ///<param name="audioSource">音频源</param>
         ///<param name="outputName">输出视频文件全路径</param>
-        ///<param name="fileType">输出文件类型（目前固定输出AVI文件）。</param>
+        ///<param name="fileType">输出文件类型。</param>
         public void Export(string audioSource, string outputName, FileType fileType)
         {
             if (_editingEngine != null)
             {
-                // AVI is passed to the engine here rather than the fileType argument.
-                _editingEngine.Export(audioSource, outputName, FileType.AVI);
+                _editingEngine.Export(audioSource, outputName, fileType);
             }
         }
 

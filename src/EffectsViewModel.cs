@@ -261,12 +261,11 @@ namespace VirtualCamera
             {
                 if (this.Children[i].IsSelected == true)
                 {
-                    EditingEngineWrapper.Instance.DeleteEffect((this.Children[i] as VideoEffectItemViewModel).GUID);
-
                     if (Windows.MessageBox.Show(CaptureStrings.GetString("CaptureUI.AppName"), CaptureStrings.GetString("CaptureUI.DeleteEffect"), Windows.MessageBoxButtons.OK | Windows.MessageBoxButtons.Cancel) == MessageBoxResult.OK)
                     {
-                        // Only after the user confirms is the effect removed from the manager by
-                        // GUID and a Removed event published with its asset for other panels.
+                        // Only after the user confirms is the effect taken off the picture, removed
+                        // from the manager by GUID and a Removed event published with its asset.
+                        EditingEngineWrapper.Instance.DeleteEffect((this.Children[i] as VideoEffectItemViewModel).GUID);
                         _effectsManager.DefEffect((this.Children[i] as VideoEffectItemViewModel).GUID);
 
                         ControlPanelViewModel.EventAggregator.GetEvent<EffectEvent>().Publish(new EffectEventArgs(EffectEventType.Removed, (this.Children[i] as VideoEffectItemViewModel).Asset));

@@ -323,15 +323,17 @@ namespace VirtualCamera
                                 if (cboAudioDevices != null)
                                 {
                                     string selectedFriendlyName = cboAudioDevices.SelectedItem as string;
+                                    // The removed device's name is looked up before the rebuild
+                                    // drops it from the list.
+                                    string removedFriendlyName = GetFriendlyName(args.Parameter as string);
 
                                     GetAudioDevices();                                                                      
                                     if (this.AudioDevices.Count > 0)
                                     {
-                                        // Index 0, the "Auto" entry, is selected when the selected
-                                        // name equals the friendly name GetFriendlyName finds for
-                                        // args.Parameter in the rebuilt list; otherwise the
-                                        // previous selection is restored.
-                                        if (selectedFriendlyName == GetFriendlyName(args.Parameter as string))
+                                        // Index 0, the "Auto" entry, is selected when the removed
+                                        // device was the selected one; otherwise the previous
+                                        // selection is restored.
+                                        if (selectedFriendlyName == removedFriendlyName)
                                         {
                                             
                                             cboAudioDevices.SelectedIndex = 0;

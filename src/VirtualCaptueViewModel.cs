@@ -338,8 +338,8 @@ namespace VirtualCamera
         }
         
         /// <summary>
-        /// Only the change to Minimized is handled: ShowInTaskbar takes the value of IsOnTaskbar
-        /// and keeps it after the window is restored.
+        /// On the change to Minimized ShowInTaskbar takes the value of IsOnTaskbar; on any other
+        /// state the taskbar button comes back.
         /// </summary>
         void VirtualCaptueViewModel_StateChanged(object sender, EventArgs e)
         {
@@ -354,6 +354,10 @@ namespace VirtualCamera
                 {
                     window.ShowInTaskbar = true;
                 }
+            }
+            else if (window != null)
+            {
+                window.ShowInTaskbar = true;
             }
         }
 
