@@ -1,13 +1,15 @@
 /*
- * Four WPF binding converters. The two Boolean ones invert the value in both directions, so a
+ * Five WPF binding converters. The two Boolean ones invert the value in both directions, so a
  * binding shows the opposite of a flag. The two enum ones turn an AnimationSpeed or AnimationSize
  * into a per-option Boolean, as radio buttons bound to one property need, and turn true back into
- * the option passed as ConverterParameter.
+ * the option passed as ConverterParameter. The thumbnail one reads a picture fully at load, so
+ * its file is not kept open.
  */
 using System;
 using System.Windows.Data;
 using System.Globalization;
 using System.Windows;
+using System.Windows.Media.Imaging;
 
 namespace VirtualCamera
 {
@@ -178,6 +180,37 @@ namespace VirtualCamera
             }
 
             return AnimationSize.None;
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Converter class for a thumbnail Uri, read with BitmapCacheOption.OnLoad so that the file
+    /// can be deleted while it is shown. No Uri gives no image.
+    /// </summary>
+    public class ThumbnailConverter : IValueConverter
+    {
+        #region IValueConverter 成员
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            Uri uri = value as Uri;
+            if (uri == null)
+            {
+                return null;
+            }
+            BitmapImage image = new BitmapImage();
+            image.BeginInit();
+            image.CacheOption = BitmapCacheOption.OnLoad;
+            image.UriSource = uri;
+            image.EndInit();
+            return image;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
         }
 
         #endregion
