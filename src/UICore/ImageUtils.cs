@@ -36,13 +36,20 @@ namespace VirtualCamera.UICore
             lock (_lockObject)
             {
                 // A fresh detector is created for each grab and released inside the lock right
-                // after use; the returned stream itself is not released here.
+                // after use, also when the grab throws; the returned stream itself is not released
+                // here.
                 SourceDetectorClass  sourceDetector = new SourceDetectorClass();
-                if (sourceDetector != null)
+                try
                 {
-                    stream = sourceDetector.GrabThumbail(file, time, width, height);
+                    if (sourceDetector != null)
+                    {
+                        stream = sourceDetector.GrabThumbail(file, time, width, height);
+                    }
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(sourceDetector);
+                finally
+                {
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(sourceDetector);
+                }
             }
 
             return stream;
@@ -84,15 +91,27 @@ namespace VirtualCamera.UICore
 
             FileStream fileStream = null;
             // Exceptions from opening or writing the file propagate to the caller; only a null
-            // stream gives false.
-            fileStream = File.Open(fullName, FileMode.OpenOrCreate);
-            System.Runtime.InteropServices.ComTypes.STATSTG stat;
-            stream.Stat(out stat, 0);
-            byte[] buffer = new byte[stat.cbSize];
-            stream.Read(buffer, (int)stat.cbSize, IntPtr.Zero);
-            // The bytes go to the file as the stream holds them, with no decoding or re-encoding.
-            fileStream.Write(buffer, 0, (int)stat.cbSize);
-            fileStream.Close();
+            // stream gives false. FileMode.Create truncates an existing file, and the finally
+            // closes the file on every path.
+            try
+            {
+                fileStream = File.Open(fullName, FileMode.Create);
+                System.Runtime.InteropServices.ComTypes.STATSTG stat;
+                stream.Stat(out stat, 0);
+                byte[] buffer = new byte[stat.cbSize];
+                stream.Read(buffer, (int)stat.cbSize, IntPtr.Zero);
+                // The bytes go to the file as the stream holds them, with no decoding or
+                // re-encoding.
+                fileStream.Write(buffer, 0, (int)stat.cbSize);
+                fileStream.Close();
+            }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
+            }
 
             return true;
         }
@@ -107,12 +126,12 @@ namespace VirtualCamera.UICore
         {
             FileStream stream = null;
             // Only NotSupportedException becomes false; any other exception, such as a file access
-            // error, propagates.
+            // error, propagates. FileMode.Create truncates an existing file.
             try
             {
                 PngBitmapEncoder encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(frame);
-                stream = File.Open(fullName, FileMode.OpenOrCreate);
+                stream = File.Open(fullName, FileMode.Create);
                 encoder.Save(stream);
                 stream.Close();
                 return true;
