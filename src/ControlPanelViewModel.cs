@@ -131,7 +131,7 @@ namespace VirtualCamera
         #endregion
         /// <summary>
         /// Disposes the three tab view models and removes the two event handlers that the
-        /// constructor subscribed.
+        /// constructor subscribed and the hotkey handler that OnLoad added.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -142,6 +142,7 @@ namespace VirtualCamera
                 _opusPanelViewModel.Dispose();
                 ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Unsubscribe(HandleEditingActionEvent);
                 ControlPanelViewModel.EventAggregator.GetEvent<EditingStatusEvent>().Unsubscribe(HandleEditingStatusEvent);
+                _hotKeyManager.OnHotKey -= new HotKeyManager.OnHotkeyEventHandeler(_hotKeyManager_OnHotKey);
             }
         }
         private void RegisterCommands()
@@ -160,7 +161,8 @@ namespace VirtualCamera
 
         /// <summary>
         /// Keeps the view and finds its PanelTabControl, then starts handling hotkeys and registers
-        /// every configured hotkey with the main window.
+        /// every configured hotkey with the main window. A repeated load replaces the hotkey
+        /// handler instead of adding it twice.
         /// </summary>
         private void OnLoad(object sender)
         {
@@ -170,6 +172,7 @@ namespace VirtualCamera
                 this._view = fe;
                 this._tabControl = fe.FindName("PanelTabControl") as TabControl;
             }
+            _hotKeyManager.OnHotKey -= new HotKeyManager.OnHotkeyEventHandeler(_hotKeyManager_OnHotKey);
             _hotKeyManager.OnHotKey += new HotKeyManager.OnHotkeyEventHandeler(_hotKeyManager_OnHotKey);
             AddHotKey();
         }
@@ -549,9 +552,16 @@ namespace VirtualCamera
                             UpdateCommands();
                             break;
                         case EditingStatus.EndOfStream:
-                            // Stop recording
+                            // Stop recording. As with Open, the Stop status event comes after
+                            // _currentAction is set to Preview, so the video is announced here.
+                            if (_currentAction == UserAction.Export)
+                            {
+                                StopExport();
+                                ControlPanelViewModel.EventAggregator.GetEvent<OpusEvent>().Publish(new OpusEventArgs(OpusType.Video, _exportedFile));
+                            }
                             _currentAction = UserAction.Preview;
                             _playbackState = EditingStatus.Stop;
+                            UpdateCommands();
                             break;
                         case EditingStatus.Error:
                             // Only a non-empty string parameter is checked. Every other error

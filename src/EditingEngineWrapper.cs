@@ -75,6 +75,11 @@ namespace VirtualCamera
         {
             if (disposing)
             {
+                // The position timer is stopped first, so no tick reads the released engine.
+                if (_currentPostionTimer != null)
+                {
+                    _currentPostionTimer.Stop();
+                }
                 // Drops the runtime callable wrapper's reference to the native engine; the static
                 // field still points to it afterwards.
                 Marshal.ReleaseComObject(_editingEngine);

@@ -135,13 +135,14 @@ namespace VirtualCamera
 
         /// <summary>
         /// A request added after the loop found the queue empty, while the worker still counted as
-        /// busy, is started here.
+        /// busy, is started here. After an abort the requests stay queued and the worker is not
+        /// restarted.
         /// </summary>
         void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             lock (_locker)
             {
-                if (_requests.Count > 0)
+                if (_requests.Count > 0 && !IsAbort)
                 {
                     _worker.RunWorkerAsync();
                 }
@@ -149,8 +150,8 @@ namespace VirtualCamera
         }
 
         /// <summary>
-        /// Processes requests one after another until GetCurrentRequest returns null, which ends
-        /// the worker.
+        /// Processes requests one after another until GetCurrentRequest returns null or IsAbort is
+        /// set, either of which ends the worker.
         /// </summary>
         void _worker_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -160,7 +161,7 @@ namespace VirtualCamera
                 if (IsAbort)
                 {
                     _worker.ReportProgress(0);
-                    
+                    break;
                 }
                 int nCount = 0;
 
@@ -239,8 +240,9 @@ namespace VirtualCamera
             {
                 FileStream fileStream = null;
                 AssetCache cache = null;
-                // An unreadable cache file leaves cache null, and the finally closes the stream in
-                // every case.
+                // An unreadable cache file or malformed XML, which XmlSerializer wraps in an
+                // InvalidOperationException, leaves cache null, and the finally closes the stream
+                // in every case.
                 try
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(AssetCache));
@@ -249,6 +251,9 @@ namespace VirtualCamera
                     cache = serializer.Deserialize(fileStream) as AssetCache;
                 }
                 catch (IOException)
+                {
+                }
+                catch (InvalidOperationException)
                 {
                 }
                 finally

@@ -113,7 +113,13 @@ namespace VirtualCamera
 
         internal void OnCopyToQQ(object sender)
         {
-            string html = string.Format("Version:0.9\r\nStartHTML:00000176\r\nEndHTML:00000326\r\nStartFragment:00000210\r\nEndFragment:00000290\r\nSourceURL:file:///C:/Develop/SOLDABEX/MIXER/playerAS3/bin/sharp-copy-test.html\r\n<html><body>\r\n<!--StartFragment-->\r\n<p><img src=\"file:///{0}\" /></p>\r\n<!--EndFragment-->\r\n</body>\r\n</html>\r\n", FullName.Replace("\\", "/"));
+            string format = "Version:0.9\r\nStartHTML:{1:D8}\r\nEndHTML:{2:D8}\r\nStartFragment:{3:D8}\r\nEndFragment:{4:D8}\r\nSourceURL:file:///C:/Develop/SOLDABEX/MIXER/playerAS3/bin/sharp-copy-test.html\r\n<html><body>\r\n<!--StartFragment-->\r\n<p><img src=\"file:///{0}\" /></p>\r\n<!--EndFragment-->\r\n</body>\r\n</html>\r\n";
+            string path = FullName.Replace("\\", "/");
+            // The offsets count the UTF-8 bytes the clipboard stores. Each keeps eight digits, so
+            // the text measured with zeros has the length of the one sent.
+            string html = string.Format(format, path, 0, 0, 0, 0);
+            html = string.Format(format, path, Encoding.UTF8.GetByteCount(html.Substring(0, html.IndexOf("<html>"))), Encoding.UTF8.GetByteCount(html),
+                Encoding.UTF8.GetByteCount(html.Substring(0, html.IndexOf("<!--StartFragment-->") + "<!--StartFragment-->".Length)), Encoding.UTF8.GetByteCount(html.Substring(0, html.IndexOf("<!--EndFragment-->"))));
             Clipboard.SetText(html, TextDataFormat.Html);
         }
 

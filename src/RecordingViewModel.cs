@@ -229,11 +229,14 @@ namespace VirtualCamera
             {
                 string moniker = "";
                 string friendlyName = "";
-                // Friendly names serve as dictionary keys, so two devices reporting the same
-                // friendly name make Dictionary.Add throw an ArgumentException.
+                // Friendly names serve as dictionary keys, so of two devices reporting the same
+                // friendly name only the first is listed.
                 EditingEngineWrapper.Instance.GetAudioCaptureDeviceByIndex(i, out moniker, out friendlyName);
-                _audioDevices.Add(friendlyName);
-                _audioDevicesDictionary.Add(friendlyName, moniker);
+                if (!_audioDevicesDictionary.ContainsKey(friendlyName))
+                {
+                    _audioDevices.Add(friendlyName);
+                    _audioDevicesDictionary.Add(friendlyName, moniker);
+                }
             }
 
             OnPropertyChanged("AudioDevices");
