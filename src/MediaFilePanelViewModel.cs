@@ -255,6 +255,8 @@ namespace VirtualCamera
             if (element != null)
             {
                 element.MouseLeftButtonDown -= new MouseButtonEventHandler(this.element_MouseLeftButtonDown);
+                element.MouseMove -= new MouseEventHandler(this.element_MouseMove);
+                element.MouseUp -= new MouseButtonEventHandler(this.element_MouseUp);
             }
         }
 

@@ -56,9 +56,10 @@ namespace VirtualCamera
         {
             // Every failure, including a missing or unreadable video, is swallowed and Thumbnail
             // keeps its previous value. Thumbnail is replaced only after the PNG has been written.
+            IStream stream = null;
             try
             {
-                IStream stream = ImageUtils.GrabFrame(FullName.LocalPath, 0, 80, 60);
+                stream = ImageUtils.GrabFrame(FullName.LocalPath, 0, 80, 60);
                 if (stream != null)
                 {
                     BitmapFrame thumbnail = ImageUtils.CreateBitmapFromStream(stream);
@@ -72,14 +73,19 @@ namespace VirtualCamera
                             Thumbnail = new Uri(thumbnailFile);
                         }
                     }
-
-                    // The COM stream is released after CreateBitmapFromStream has copied its bytes
-                    // into a buffer.
-                    Marshal.ReleaseComObject(stream);
                 }
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                // The COM stream is released after CreateBitmapFromStream has copied its bytes
+                // into a buffer, also when decoding or writing threw.
+                if (stream != null)
+                {
+                    Marshal.ReleaseComObject(stream);
+                }
             }
         }
 

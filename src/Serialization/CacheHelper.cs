@@ -15,11 +15,13 @@ namespace VirtualCamera.Serialization
 
         private static string GetMD5String(string file)
         {
-            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
-            FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
-            String str = BitConverter.ToString(md5.ComputeHash(fs));
-            fs.Close();
-            return str;
+            using (MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider())
+            using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read))
+            {
+                String str = BitConverter.ToString(md5.ComputeHash(fs));
+                fs.Close();
+                return str;
+            }
         }
     }
 }

@@ -53,14 +53,16 @@ namespace VirtualCamera.Serialization
 
         /// <summary>
         /// Returns a new instance rather than this one, or null when the file is missing or
-        /// unreadable, or its XML does not deserialize as this type.
+        /// unreadable, or its XML does not deserialize as this type. The finally closes the file on
+        /// every path.
         /// </summary>
         public FilesCache Load()
         {            
+            Stream stream = null;
             try
             {
                 XmlSerializer xmlSeri = new XmlSerializer(typeof(FilesCache));
-                Stream stream = new FileStream(ApplicationSettings.AppDataFolder + @"\Files.xml", FileMode.Open, FileAccess.Read, FileShare.Read);
+                stream = new FileStream(ApplicationSettings.AppDataFolder + @"\Files.xml", FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 FilesCache fileCachedSession = xmlSeri.Deserialize(stream) as FilesCache;
                 stream.Close();
@@ -69,6 +71,13 @@ namespace VirtualCamera.Serialization
             catch (Exception)
             {
                 // just return null
+            }
+            finally
+            {
+                if (stream != null)
+                {
+                    stream.Close();
+                }
             }
             return null;
         }

@@ -78,17 +78,26 @@ namespace VirtualCamera.Serialization
         public OpusCache Load()
         {
             // Returns a new object read from the file and leaves this instance unchanged. A
-            // missing file, unreadable XML or any other failure returns null.
+            // missing file, unreadable XML or any other failure returns null, and the finally
+            // closes the file on every path.
+            Stream stream = null;
             try
             {
                 XmlSerializer s = new XmlSerializer(typeof(OpusCache));
-                Stream stream = new FileStream(ApplicationSettings.AppDataFolder + "\\" + "OpusFiles.xml",
+                stream = new FileStream(ApplicationSettings.AppDataFolder + "\\" + "OpusFiles.xml",
                     FileMode.Open, FileAccess.Read, FileShare.Read);
                 OpusCache param = s.Deserialize(stream) as OpusCache;
                 stream.Close();
                 return param;
             }
             catch (Exception) { }
+            finally
+            {
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+            }
             return null;
         }
     }

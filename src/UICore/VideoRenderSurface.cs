@@ -261,11 +261,13 @@ namespace VirtualCamera.UICore
 
             }
             // Wrapping the WPF HWND in a NativeWindow gives Show an IWin32Window owner, so the
-            // form stays above the WPF window and minimizes with it.
+            // form stays above the WPF window and minimizes with it. As in InitShow, the wrapper
+            // releases the borrowed HWND once Show has set the owner.
             WinForms.NativeWindow owner = new WinForms.NativeWindow();
             owner.AssignHandle(((HwndSource)PresentationSource.FromVisual(_owner)).Handle);
             _recordWindow.Start();
             _recordForm.Show(owner);            
+            owner.ReleaseHandle();
             // Places the form right away instead of waiting for the next move or resize event.
             UpdateRecWindowLocation();
 
