@@ -332,9 +332,9 @@ namespace VirtualCamera
         /// <returns>captured photo name</returns>
         private string GetPhotoName(string parentFolder, string ext)
         {
-            // Year, month, day, hour, minute and second are appended without zero padding, so each
-            // part after the year is one or two digits long, and two captures in the same second
-            // produce the same path.
+            // Year, month, day, hour, minute, second and millisecond are appended without zero
+            // padding, so each part after the year is one to three digits long, and two captures in
+            // the same second get different paths.
             string photoName = string.Empty;
             photoName = DateTime.Now.Year.ToString();
             photoName += DateTime.Now.Month.ToString();
@@ -342,6 +342,7 @@ namespace VirtualCamera
             photoName += DateTime.Now.Hour.ToString();
             photoName += DateTime.Now.Minute.ToString();
             photoName += DateTime.Now.Second.ToString();
+            photoName += DateTime.Now.Millisecond.ToString();
             string imageName = parentFolder + "\\" + photoName + ext;
             return imageName;
         }
@@ -449,8 +450,8 @@ namespace VirtualCamera
             return false;
         }
         /// <summary>
-        /// Uses the same unpadded timestamp scheme as GetPhotoName, placed in VideoFolder with a
-        /// .wmv extension.
+        /// Uses GetPhotoName's unpadded timestamp scheme down to the second, placed in VideoFolder
+        /// with a .wmv extension.
         /// </summary>
         private string GetExportName()
         {
