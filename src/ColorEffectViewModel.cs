@@ -140,6 +140,7 @@ namespace VirtualCamera
             var element = sender as FrameworkElement;
             if (element != null)
             {
+                element.Unloaded -= new RoutedEventHandler(element_Unloaded);
                 element.Unloaded += new RoutedEventHandler(element_Unloaded);
                 Slider brightnessSlider = element.FindName("BrightnessSlider") as Slider;
                 if (brightnessSlider != null)

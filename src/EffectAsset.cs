@@ -37,9 +37,10 @@ namespace VirtualCamera
 
         public void LoadThumbnail(string name)
         {
+            IStream istm = null;
             try
             {
-                IStream istm = ImageUtils.GrabFrame(name, 0, 80, 60);
+                istm = ImageUtils.GrabFrame(name, 0, 80, 60);
                 if (istm != null)
                 {
                     BitmapFrame bitmap = ImageUtils.CreateBitmapFromStream(istm);
@@ -49,21 +50,26 @@ namespace VirtualCamera
                         if (ImageUtils.CreatePngFromBitmap(bitmap, file))
                             Thumbnail = new Uri(file);
                     }
-                    Marshal.ReleaseComObject(istm);
                 }
             }
             catch(Exception) { }
+            finally
+            {
+                if (istm != null)
+                    Marshal.ReleaseComObject(istm);
+            }
         }
 
         public bool LoadThumbnail(IEffect effect)
         {
+            IStream istm = null;
             try
             {
                 if (effect == null)
                 {
                     return false;
                 }
-                IStream istm = effect.Thumbnail[80, 60];
+                istm = effect.Thumbnail[80, 60];
                 if (istm != null)
                 {
                     BitmapFrame bitmap = ImageUtils.CreateBitmapFromStream(istm);
@@ -75,12 +81,19 @@ namespace VirtualCamera
                             Thumbnail = new Uri(file);
                         }
                     }
-                    Marshal.ReleaseComObject(istm);
-                    return true;
+                    // Success means the thumbnail was written and set.
+                    return Thumbnail != null;
                 }
             }
             catch (Exception e)
             {
+            }
+            finally
+            {
+                if (istm != null)
+                {
+                    Marshal.ReleaseComObject(istm);
+                }
             }
             return false;
         }

@@ -59,8 +59,9 @@ namespace VirtualCamera
 
         /// <summary>
         /// Read by the worker at the start of each enumeration request. When set, the worker
-        /// reports progress 0 with no user state, and _worker_ProgressChanged does not forward that
-        /// report because it carries no request.
+        /// reports progress 0 with no user state, which _worker_ProgressChanged does not forward
+        /// because it carries no request, and ends; the requests still queued stay queued and the
+        /// worker is not restarted until a request is added.
         /// </summary>
         public bool IsAbort
         {
@@ -176,13 +177,13 @@ namespace VirtualCamera
 
         /// <summary>
         /// A request added after the loop found the queue empty, while the worker still counted as
-        /// busy, is started here.
+        /// busy, is started here, unless the worker ended on IsAbort.
         /// </summary>
         private void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             lock (_locker)
             {
-                if (this._requests.Count > 0)
+                if (this._requests.Count > 0 && !IsAbort)
                 {
                     _worker.RunWorkerAsync();
                 }
@@ -192,8 +193,8 @@ namespace VirtualCamera
         private void _worker_DoWork(object sender, DoWorkEventArgs e)
         {
             
-            // Loops until the queue is empty, so requests added while it runs are handled in the
-            // same run.
+            // Loops until the queue is empty or IsAbort is set, so requests added while it runs are
+            // handled in the same run.
             var request = GetCurrentRequest();
             
             #region GetEffectsList
@@ -204,6 +205,7 @@ namespace VirtualCamera
                     if (IsAbort)
                     {
                         this._worker.ReportProgress(0);
+                        break;
                     }
 
                     // An exception anywhere in the enumeration ends this request only. The empty
@@ -271,6 +273,10 @@ namespace VirtualCamera
                                     // asset, if any, has been built.
                                     Marshal.ReleaseComObject(effect);
                                     effectIndex++;
+                                }
+                                else if (effect != null)
+                                {
+                                    Marshal.ReleaseComObject(effect);
                                 }
                             }));
                         }
@@ -376,6 +382,9 @@ namespace VirtualCamera
                 catch (IOException)
                 {
                 }
+                catch (InvalidOperationException)
+                {
+                }
                 finally
                 {
                     if (stream != null)
@@ -385,8 +394,9 @@ namespace VirtualCamera
                 }
 
                 // A cache with a version newer than SettingVersion is rejected, as is one that
-                // could not be read or did not deserialize to AssetCache. The caller then rebuilds
-                // the asset.
+                // could not be read, held malformed XML (which XmlSerializer wraps in an
+                // InvalidOperationException) or did not deserialize to AssetCache. The caller then
+                // rebuilds the asset.
                 if (cache != null && cache.Version <= ApplicationSettings.SettingVersion)
                 {
                     var asset = new EffectAsset(type);

@@ -131,15 +131,26 @@ namespace VirtualCamera
             return effectFullName;
         }
 
+        /// <summary>
+        /// True when the text is a whole number that int.Parse reads, so it is neither empty nor
+        /// out of range.
+        /// </summary>
+        private static bool IsInteger(string text)
+        {
+            int value;
+            return int.TryParse(text, out value);
+        }
+
         private void OnOK(object sender, RoutedEventArgs e)
         {
             EffectType type = GetTypeByString(EffectTypesBox.SelectedItem.ToString());
             if (string.IsNullOrEmpty(FileSelector.FileName) || string.IsNullOrEmpty(EffectName.Text)
-                || string.IsNullOrEmpty(LeftTopX.Text) || string.IsNullOrEmpty(LeftTopY.Text)
-                || (type == EffectType.EFFECT_SCENE && (string.IsNullOrEmpty(RightTopX.Text)
-                    || string.IsNullOrEmpty(RightTopY.Text) || string.IsNullOrEmpty(RightBottomX.Text)
-                    || string.IsNullOrEmpty(RightBottomY.Text) || string.IsNullOrEmpty(LeftBottomX.Text)
-                    || string.IsNullOrEmpty(LeftBottomY.Text))))
+                || !IsInteger(LeftTopX.Text) || !IsInteger(LeftTopY.Text)
+                || (type == EffectType.EFFECT_SCENE && (!IsInteger(RightTopX.Text)
+                    || !IsInteger(RightTopY.Text) || !IsInteger(RightBottomX.Text)
+                    || !IsInteger(RightBottomY.Text) || !IsInteger(LeftBottomX.Text)
+                    || !IsInteger(LeftBottomY.Text)))
+                || (type == EffectType.EFFECT_DISTORTION && !IsInteger(Distortion.Text)))
             {
                 Windows.MessageBox.Show(VirtualCamera.Resources.CaptureStrings.GetString("CaptureUI.AppName"), VirtualCamera.Resources.CaptureStrings.GetString("CaptureUI.CreateEffectWarning"));
                 return;

@@ -1,11 +1,12 @@
 /*
  * Base view model for one effect category: it shows one page of at most PAGESIZE effects as tree
  * children and keeps CurrentPage and TotalPages in step with the shared asset manager. Pages are
- * filled asynchronously: EnumEffects queues an enum request, and each returned asset arrives
- * through request_OnProgressChanged and is appended. Changing CurrentPage clears the children and
- * requests the new page, while the manager's EffectChanged event and deletions recompute
- * TotalPages. All instances share one static EffectAssetManager, created by the first constructor
- * and disposed by whichever instance is disposed first.
+ * filled asynchronously: EnumEffects queues an enum request, and each asset returned for the
+ * latest such request arrives through request_OnProgressChanged and is appended; assets of an
+ * earlier page's request are dropped. Changing CurrentPage clears the children and requests the
+ * new page, while the manager's EffectChanged event and deletions recompute TotalPages. All
+ * instances share one static EffectAssetManager, created by the first constructor and disposed by
+ * whichever instance is disposed first.
  */
 using System;
 using System.Collections.Generic;
@@ -135,6 +136,10 @@ namespace VirtualCamera
         /// Number of items per page, used both for fetching and for the page-count maths.
         /// </summary>
         private uint PAGESIZE = 15;
+        /// <summary>
+        /// The request of the page shown now; results of earlier pages' requests are dropped.
+        /// </summary>
+        private EffectRequest _pageRequest;
         #endregion
 
         #region Public Method
@@ -276,8 +281,8 @@ namespace VirtualCamera
                         // If the deletion emptied the last page, moving CurrentPage back triggers
                         // the reload through its callback. For example, 16 effects with page 2
                         // holding one item leaves 15, so TotalPages is 1 and page 1 is loaded from
-                        // index 0.
-                        if (TotalPages < CurrentPage)
+                        // index 0. With no effects left, TotalPages is 0 and page 1 stays.
+                        if (TotalPages < CurrentPage && TotalPages > 0)
                         {
                             CurrentPage = TotalPages;
                         }
@@ -315,6 +320,7 @@ namespace VirtualCamera
         private void EnumEffects(uint startIndex = 0, uint FetchedSize = 0)
         {
             EffectRequest enumRequest = new EffectRequest();
+            _pageRequest = enumRequest;
             enumRequest.RequestType = RequestType.Enum;
             // The request carries the engine type, start index and count, and results come back
             // one per progress report to request_OnProgressChanged.
@@ -325,10 +331,11 @@ namespace VirtualCamera
 
         void request_OnProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
         {
-            // Only progress reports whose UserState holds an EffectAsset result add a child;
-            // others are ignored.
+            // Only progress reports of the latest page's request whose UserState holds an
+            // EffectAsset result add a child; others, such as late results of a page left since,
+            // are ignored.
             EffectCreatedProgressEventArgs createArgs = e.UserState as EffectCreatedProgressEventArgs;
-            if (createArgs != null)
+            if (createArgs != null && createArgs.Request == _pageRequest)
             {
                 EffectAsset asset = createArgs.Result as EffectAsset;
                 if (asset != null)

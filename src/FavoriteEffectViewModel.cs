@@ -38,7 +38,9 @@ namespace VirtualCamera
             if (disposing)
             {
                 Save();
+                ControlPanelViewModel.EventAggregator.GetEvent<EffectEvent>().Unsubscribe(HandleEvent);
             }
+            base.Dispose(disposing);
         }
 
         public void RemvoeEffect(VideoEffectItemViewModel effect)

@@ -18,23 +18,33 @@ namespace VirtualCamera.Serialization
         public void Save()
         {
             XmlSerializer xml = new XmlSerializer(typeof(FavEffectCache));
-            Stream writer = new FileStream(ApplicationSettings.AppDataFolder + "\\FavEffects.xml", System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read);
-            xml.Serialize(writer, this);
-            writer.Close();
+            using (Stream writer = new FileStream(ApplicationSettings.AppDataFolder + "\\FavEffects.xml", System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read))
+            {
+                xml.Serialize(writer, this);
+                writer.Close();
+            }
         }
 
         public static FavEffectCache Load()
         {
+            Stream reader = null;
             try
             {
                 XmlSerializer xml = new XmlSerializer(typeof(FavEffectCache));
-                Stream reader = new FileStream(ApplicationSettings.AppDataFolder + "\\FavEffects.xml", System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+                reader = new FileStream(ApplicationSettings.AppDataFolder + "\\FavEffects.xml", System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 FavEffectCache cache = xml.Deserialize(reader) as FavEffectCache;
                 reader.Close();
                 return cache;
             }
             catch (System.Exception)
             {
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
             }
             return null;
         }
