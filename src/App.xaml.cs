@@ -64,7 +64,6 @@ namespace VirtualCamera
         private static void LoadLanguage(App app)
         {
             CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-            culture = new CultureInfo("zh-CN");
             ResourceDictionary resource = null;
             try
             {

@@ -104,7 +104,8 @@ namespace VirtualCamera
             AnimationSpeed param_current = (AnimationSpeed)parameter;
 
             // A checked control returns its own option. When the control is unchecked, or the
-            // parameter is None, the source is set to None rather than left unchanged.
+            // parameter is None, the source is left unchanged, so the button a group unchecks
+            // does not overwrite the choice just made.
             if (value_bool)
             {
                 if (param_current == AnimationSpeed.Slow)
@@ -121,7 +122,7 @@ namespace VirtualCamera
                 }
             }
 
-            return AnimationSpeed.None;
+            return Binding.DoNothing;
         }
 
         #endregion
@@ -161,8 +162,8 @@ namespace VirtualCamera
             bool value_bool = (bool)value;
             AnimationSize param_current = (AnimationSize)parameter;
 
-            // true maps back to the parameter's size; false, or a parameter of None, writes None
-            // to the source.
+            // true maps back to the parameter's size; false, or a parameter of None, leaves the
+            // source unchanged.
             if (value_bool)
             {
                 if (param_current == AnimationSize.Small)
@@ -179,7 +180,7 @@ namespace VirtualCamera
                 }
             }
 
-            return AnimationSize.None;
+            return Binding.DoNothing;
         }
 
         #endregion

@@ -218,10 +218,14 @@ namespace VirtualCamera
             // Each entry is decoded into its stored command, modifier and key, and the property
             // for that command is parsed back into newModifiedKey and newKeyValue for comparison.
             // Example: a Play entry holding Ctrl and P, with PlayHotKey now "Alt + P", parses to
-            // MOD_ALT and Keys.P; that differs, so the entry is rewritten.
+            // MOD_ALT and Keys.P; that differs, so the entry is rewritten. Both start as the
+            // entry's own values, so an entry of none of the six commands, or one whose property
+            // is null, compares as unchanged.
             for (int i = 0; i < ApplicationSettings.Instance.HotKeys.Count; i++)
             {
                 ApplicationSettings.ParseHotKeyCommand(ApplicationSettings.Instance.HotKeys[i], ref hotKeyCommand, ref modifiedKey, ref keyValue);
+                newModifiedKey = modifiedKey;
+                newKeyValue = keyValue;
                 if (hotKeyCommand == HotKeyCommand.Play)
                 {
                     GenerateHotKey(PlayHotKey, ref newModifiedKey, ref newKeyValue);
@@ -342,7 +346,12 @@ namespace VirtualCamera
             // Keys.P. The modifier word is matched case-insensitively against alt, ctrl and shift,
             // and any other word yields MOD_None. Text with no '+' is read as a bare key with
             // MOD_None. Text with two or more '+' also takes that path, and only the part before
-            // the first '+' is parsed as the key. Both out values are always assigned.
+            // the first '+' is parsed as the key. Both out values are assigned, except for a null
+            // text (a shortcut Load refused), which leaves them as they are.
+            if (value == null)
+            {
+                return;
+            }
             char c = '+';
             string[] hotKey = value.Split(c); 
             if (hotKey.Length == 2)

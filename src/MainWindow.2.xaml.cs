@@ -215,8 +215,11 @@ namespace VirtualCamera
             for (int n = 0; n < deviceCount; n++)
             {
                 EditingEngineWrapper.Instance.GetVideoCaptureDeviceByIndex(n, out monkierName, out friendlyName);
-                _webcams.Add(friendlyName);
-                _webcamsDictionary.Add(friendlyName, monkierName);
+                if (!_webcamsDictionary.ContainsKey(friendlyName))
+                {
+                    _webcams.Add(friendlyName);
+                    _webcamsDictionary.Add(friendlyName, monkierName);
+                }
             }
 
             OnPropertyChanged("Webcams");

@@ -16,7 +16,8 @@ namespace VirtualCamera.UICore
     public class DispatcherEventSubscription<TPayload> : EventSubscription<TPayload>
     {
         /// <summary>
-        /// Kept as given and used for every invocation.
+        /// Kept as given and used for every invocation; when null, the action runs on the
+        /// publishing thread.
         /// </summary>
         private readonly IDispatcherFacade dispatcher;
 
@@ -40,7 +41,13 @@ namespace VirtualCamera.UICore
         public override void InvokeAction(Action<TPayload> action, TPayload argument)
         {
             // BeginInvoke returns without waiting, so the publisher goes on before the handler
-            // runs, and the handler sees the payload only when the dispatcher gets to it.
+            // runs, and the handler sees the payload only when the dispatcher gets to it. With no
+            // dispatcher the base call runs the handler at once.
+            if (this.dispatcher == null)
+            {
+                base.InvokeAction(action, argument);
+                return;
+            }
             this.dispatcher.BeginInvoke(action, argument);
         }
     }

@@ -15,12 +15,12 @@ namespace VirtualCamera.UICore
             DependencyProperty.RegisterAttached("LeftButtonDoubleClickHandling", typeof(ICommand), typeof(MouseHelper),
             new FrameworkPropertyMetadata(null, OnMouseLeftButtonDoubleClickChanged));
 
-        public static DependencyProperty GetLeftButtonDoubleClickHandling(DependencyObject obj)
+        public static ICommand GetLeftButtonDoubleClickHandling(DependencyObject obj)
         {
-            return (DependencyProperty)obj.GetValue(LeftButtonDoubleClickHandlingProperty);
+            return (ICommand)obj.GetValue(LeftButtonDoubleClickHandlingProperty);
         }
 
-        public static void SetLeftButtonDoubleClickHandling(DependencyObject obj, DependencyProperty value)
+        public static void SetLeftButtonDoubleClickHandling(DependencyObject obj, ICommand value)
         {
             obj.SetValue(LeftButtonDoubleClickHandlingProperty, value);
         }

@@ -123,7 +123,6 @@ namespace VirtualCamera.Windows
             double pos = Mouse.GetPosition(_parent).X;
 
             _lastPos = pos;
-            this.DragMove();
 
             if (_dragTimer == null)
             {
@@ -132,7 +131,10 @@ namespace VirtualCamera.Windows
                 _dragTimer.Interval = new TimeSpan(20);
             }
 
+            // DragMove returns only when the button is released, so the snapping runs during it.
             _dragTimer.Start();
+            this.DragMove();
+            _dragTimer.Stop();
         }
 
         void _dragTimer_Tick(object sender, EventArgs e)

@@ -119,5 +119,19 @@ namespace VCam.Tests
             Assert.Equal(EditingStatus.EndOfStream, received);
             Assert.NotEqual(publisherThread, handlerThread);
         }
+
+        [Fact]
+        public void DispatcherSubscriptionWithoutDispatcherCallsHandler()
+        {
+            Subscriber subscriber = new Subscriber();
+            Predicate<EditingStatusEventArgs> filter = args => true;
+            DispatcherEventSubscription<EditingStatusEventArgs> subscription = new DispatcherEventSubscription<EditingStatusEventArgs>(
+                new DelegateReference((Action<EditingStatusEventArgs>)subscriber.Handle, true), new DelegateReference(filter, true), null);
+
+            subscription.GetExecutionStrategy()(new EditingStatusEventArgs(EditingStatus.Play));
+
+            Assert.Single(subscriber.Received);
+            Assert.Equal(EditingStatus.Play, subscriber.Received[0].Status);
+        }
     }
 }
