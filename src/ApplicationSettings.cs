@@ -90,7 +90,7 @@ namespace VirtualCamera
                     _currentUserName,
                     _videoFolderName);
 
-                _effectFolderName = Environment.CurrentDirectory + @"\" + _effectFolderName;
+                _effectFolderName = Environment.CurrentDirectory + @"\" + Path.GetFileName(_effectFolderName);
 
                 Directory.CreateDirectory(_videoFolder);
 
@@ -151,7 +151,7 @@ namespace VirtualCamera
                         _instance = load;
                     }
 
-                    if (_instance.HotKeys.Count == 0)
+                    if (_instance.HotKeys == null || _instance.HotKeys.Count == 0)
                     {
                         InitHotKeys();
                     }
@@ -470,10 +470,11 @@ namespace VirtualCamera
 		
         public static ApplicationSettings Load()
         {
+            Stream reader = null;
             try
             {
                 XmlSerializer s = new XmlSerializer(typeof(ApplicationSettings));
-                Stream reader = new FileStream(ApplicationSettings.AppDataFolder + @"\VirtualCameraConfig.xml", FileMode.Open, FileAccess.Read, FileShare.Read);
+                reader = new FileStream(ApplicationSettings.AppDataFolder + @"\VirtualCameraConfig.xml", FileMode.Open, FileAccess.Read, FileShare.Read);
                 XmlTextReader r = new XmlTextReader(reader);
                 r.XmlResolver = null;
                 ApplicationSettings result = s.Deserialize(r) as ApplicationSettings;
@@ -482,6 +483,13 @@ namespace VirtualCamera
             }
 		    catch(Exception e)
             {
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
             }
 			return null;
         }

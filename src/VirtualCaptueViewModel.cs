@@ -637,6 +637,7 @@ namespace VirtualCamera
             Uri uri = new Uri("pack://application:,,,/Resources;component/Image/App.ico", UriKind.RelativeOrAbsolute);
             var stream = Application.GetResourceStream(uri).Stream;
             _trayIcon.Icon = new Icon(stream);
+            stream.Close();
             _trayIcon.Text = CaptureStrings.ApplicationName;
             _trayIcon.Visible = true;
             _trayIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(_trayIcon_MouseDoubleClick);

@@ -61,8 +61,7 @@ namespace VirtualCamera.Windows
                     PART_Icon.Visibility = Visibility.Collapsed;
                     break;
             }
-            // Read only once, here, so setting IsShowAgain afterwards never changes whether the
-            // checkbox appears.
+            // Collapsed at first; setting IsShowAgain afterwards shows or hides the checkbox.
             NeverShowAgainCheckBox.Visibility = _isShowAgain ? Visibility.Visible : Visibility.Collapsed;
             InitializeButtons(buttons);
         }
@@ -76,6 +75,7 @@ namespace VirtualCamera.Windows
             set
             {
                 _isShowAgain = value;
+                NeverShowAgainCheckBox.Visibility = _isShowAgain ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
