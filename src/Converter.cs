@@ -2,8 +2,8 @@
  * Five WPF binding converters. The two Boolean ones invert the value in both directions, so a
  * binding shows the opposite of a flag. The two enum ones turn an AnimationSpeed or AnimationSize
  * into a per-option Boolean, as radio buttons bound to one property need, and turn true back into
- * the option passed as ConverterParameter. The thumbnail one reads a picture fully at load, so
- * its file is not kept open.
+ * the option passed as ConverterParameter, while false leaves the property unchanged. The
+ * thumbnail one reads a picture fully at load, so its file is not kept open.
  */
 using System;
 using System.Windows.Data;
@@ -103,9 +103,9 @@ namespace VirtualCamera
             bool value_bool = (bool)value;
             AnimationSpeed param_current = (AnimationSpeed)parameter;
 
-            // A checked control returns its own option. When the control is unchecked, or the
-            // parameter is None, the source is left unchanged, so the button a group unchecks
-            // does not overwrite the choice just made.
+            // A checked control returns its own option, and a checked control whose parameter is
+            // None sets the source to None. An unchecked control leaves the source unchanged, so
+            // the button a new choice unchecks does not overwrite that choice.
             if (value_bool)
             {
                 if (param_current == AnimationSpeed.Slow)
@@ -122,7 +122,7 @@ namespace VirtualCamera
                 }
             }
 
-            return Binding.DoNothing;
+            return value_bool ? (object)AnimationSpeed.None : Binding.DoNothing;
         }
 
         #endregion
@@ -162,8 +162,8 @@ namespace VirtualCamera
             bool value_bool = (bool)value;
             AnimationSize param_current = (AnimationSize)parameter;
 
-            // true maps back to the parameter's size; false, or a parameter of None, leaves the
-            // source unchanged.
+            // true maps back to the parameter's size, or to None for a parameter of None; false
+            // leaves the source unchanged, as in the speed converter.
             if (value_bool)
             {
                 if (param_current == AnimationSize.Small)
@@ -180,7 +180,7 @@ namespace VirtualCamera
                 }
             }
 
-            return Binding.DoNothing;
+            return value_bool ? (object)AnimationSize.None : Binding.DoNothing;
         }
 
         #endregion
