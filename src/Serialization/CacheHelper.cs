@@ -18,9 +18,7 @@ namespace VirtualCamera.Serialization
             using (MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider())
             using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read))
             {
-                String str = BitConverter.ToString(md5.ComputeHash(fs));
-                fs.Close();
-                return str;
+                return BitConverter.ToString(md5.ComputeHash(fs));
             }
         }
     }

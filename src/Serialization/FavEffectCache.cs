@@ -21,7 +21,6 @@ namespace VirtualCamera.Serialization
             using (Stream writer = new FileStream(ApplicationSettings.AppDataFolder + "\\FavEffects.xml", System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read))
             {
                 xml.Serialize(writer, this);
-                writer.Close();
             }
         }
 
