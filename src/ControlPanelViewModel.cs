@@ -31,8 +31,8 @@ namespace VirtualCamera
         private static IEventAggregator _eventAggregator = new EventAggregator();
         private ObservableCollection<BaseViewModel> _tabCollection;
         private VideoEffectPanelViewModel _videoEffectPanelViewModel;
-        private VideoSourcePanelViewModel _videosourcePanelViewModel;
-        private OpusPanelContainerViewModel _opusPanelViewModel;
+        private VideoSourcePanelViewModel _videoSourcePanelViewModel;
+        private OpusPanelContainerViewModel _opusPanelContainerViewModel;
        
         private TabControl _tabControl;
         private FrameworkElement _view;
@@ -59,11 +59,11 @@ namespace VirtualCamera
             // video is produced.
             _tabCollection = new ObservableCollection<BaseViewModel>();            
             _videoEffectPanelViewModel = new VideoEffectPanelViewModel();
-            _videosourcePanelViewModel = new VideoSourcePanelViewModel(this);
-            _opusPanelViewModel = new OpusPanelContainerViewModel(this);
-            _tabCollection.Add(_videosourcePanelViewModel);
+            _videoSourcePanelViewModel = new VideoSourcePanelViewModel(this);
+            _opusPanelContainerViewModel = new OpusPanelContainerViewModel(this);
+            _tabCollection.Add(_videoSourcePanelViewModel);
             _tabCollection.Add(_videoEffectPanelViewModel);
-            _tabCollection.Add(_opusPanelViewModel);
+            _tabCollection.Add(_opusPanelContainerViewModel);
             RegisterCommands();
             EventAggregator.GetEvent<EditingActionEvent>().Subscribe(HandleEditingActionEvent, true);
             EventAggregator.GetEvent<EditingStatusEvent>().Subscribe(HandleEditingStatusEvent, true);            
@@ -138,8 +138,8 @@ namespace VirtualCamera
             if (disposing)
             {
                 _videoEffectPanelViewModel.Dispose();
-                _videosourcePanelViewModel.Dispose();
-                _opusPanelViewModel.Dispose();
+                _videoSourcePanelViewModel.Dispose();
+                _opusPanelContainerViewModel.Dispose();
                 ControlPanelViewModel.EventAggregator.GetEvent<EditingActionEvent>().Unsubscribe(HandleEditingActionEvent);
                 ControlPanelViewModel.EventAggregator.GetEvent<EditingStatusEvent>().Unsubscribe(HandleEditingStatusEvent);
                 _hotKeyManager.OnHotKey -= new HotKeyManager.OnHotkeyEventHandeler(_hotKeyManager_OnHotKey);
@@ -199,13 +199,13 @@ namespace VirtualCamera
         /// </summary>
         void _hotKeyManager_OnHotKey(IntPtr hwnd, int msg, HotKey.ModifiedKeys controlKey, System.Windows.Forms.Keys key, ref bool handled)
         {
-            HotKey.ModifiedKeys hotKey = HotKey.ModifiedKeys.MOD_None;
+            HotKey.ModifiedKeys modifiedKey = HotKey.ModifiedKeys.MOD_None;
             System.Windows.Forms.Keys keys = System.Windows.Forms.Keys.None;
             HotKeyCommand hotKeyCommand = HotKeyCommand.None;
             foreach (long hotkey in ApplicationSettings.Instance.HotKeys)
             {
-                ApplicationSettings.ParseHotKeyCommand(hotkey, ref hotKeyCommand, ref hotKey, ref keys);
-                if (hotKey == controlKey && key == keys)
+                ApplicationSettings.ParseHotKeyCommand(hotkey, ref hotKeyCommand, ref modifiedKey, ref keys);
+                if (modifiedKey == controlKey && key == keys)
                 {
                     ExecuteCommand(hotKeyCommand);
                     handled = true;
@@ -381,7 +381,7 @@ namespace VirtualCamera
             if (_currentAction != UserAction.Export)
             {
                 _exportedFile = GetExportName();
-                string audioFilePath = string.Empty;
+                string audioSource = string.Empty;
                 // Get audio capturing device
                 if(ApplicationSettings.Instance.IsCaptureAudio) 
                 {
@@ -392,28 +392,28 @@ namespace VirtualCamera
                            int count = EditingEngineWrapper.Instance.GetAudioCaptureDeviceCount();
                            if(count > 0) 
                            {
-                              string guid, name;
-                              EditingEngineWrapper.Instance.GetAudioCaptureDeviceByIndex(0, out name, out guid);
-                              audioFilePath = name;
+                              string friendlyName, monikerName;
+                              EditingEngineWrapper.Instance.GetAudioCaptureDeviceByIndex(0, out monikerName, out friendlyName);
+                              audioSource = monikerName;
                            }
                         }
                         else 
                         {
-                            audioFilePath = _currentOpenedFile;
+                            audioSource = _currentOpenedFile;
                         }
                     }
                     else if (ApplicationSettings.Instance.DefaultAudioDevice == CaptureStrings.AudioFromVideo)
                     {
-                         audioFilePath = _currentOpenedFile ;
+                         audioSource = _currentOpenedFile ;
                     }
                     else
                     {
-                         audioFilePath =ApplicationSettings.Instance.DefaultAudioDevice;
+                         audioSource =ApplicationSettings.Instance.DefaultAudioDevice;
                     }
                 }
                 // Recording always writes WMV. From here _currentAction is Export, which
                 // CanCaptureImage, CanPlayPause and CanStop treat as busy.
-                EditingEngineWrapper.Instance.Export(audioFilePath, _exportedFile, FileType.WMV);
+                EditingEngineWrapper.Instance.Export(audioSource, _exportedFile, FileType.WMV);
                 _currentAction = UserAction.Export;
                 VirtualCaptueViewModel.Surface.StartRecording();
                 ControlPanelViewModel.EventAggregator.GetEvent<EditingStatusEvent>().Publish(new EditingStatusEventArgs(EditingStatus.Recording, string.Empty));

@@ -23,7 +23,7 @@ namespace VirtualCamera
         /// Tick period of the position timer in milliseconds; at 50 ms it publishes about 20
         /// PositionChanged events per second while running.
         /// </summary>
-        internal const int TIMEPGROGRESS_INTERVAL = 50;
+        internal const int TIMEPROGRESS_INTERVAL = 50;
 
         /// <summary>
         /// The single wrapper, created lazily by Instance and kept for the life of the process.
@@ -38,7 +38,7 @@ namespace VirtualCamera
         /// Null until OpenSource first opens a source of type Video; Play and Stop check for null
         /// because of this.
         /// </summary>
-        private DispatcherTimer _currentPostionTimer;
+        private DispatcherTimer _currentPositionTimer;
 
         /// <summary>
         /// IEditingEngineWrapper实例。
@@ -76,9 +76,9 @@ namespace VirtualCamera
             if (disposing)
             {
                 // The position timer is stopped first, so no tick reads the released engine.
-                if (_currentPostionTimer != null)
+                if (_currentPositionTimer != null)
                 {
-                    _currentPostionTimer.Stop();
+                    _currentPositionTimer.Stop();
                 }
                 // Drops the runtime callable wrapper's reference to the native engine; the static
                 // field still points to it afterwards.
@@ -169,9 +169,9 @@ namespace VirtualCamera
                 // The timer only exists after a Video source was opened, so playing a camera-only
                 // session publishes no position events. The IsEnabled test avoids restarting a
                 // timer that is already running.
-                if (_currentPostionTimer != null && !_currentPostionTimer.IsEnabled)
+                if (_currentPositionTimer != null && !_currentPositionTimer.IsEnabled)
                 {
-                    _currentPostionTimer.Start();
+                    _currentPositionTimer.Start();
                 }
             }
         }
@@ -199,9 +199,9 @@ namespace VirtualCamera
                 _editingEngine.Stop();
                 // Stopping the timer ends position publishing until Play or OpenSource starts it
                 // again.
-                if (_currentPostionTimer != null)
+                if (_currentPositionTimer != null)
                 {
-                    _currentPostionTimer.Stop();
+                    _currentPositionTimer.Stop();
                 }
             }
         }
@@ -320,13 +320,10 @@ namespace VirtualCamera
         /// <returns></returns>
         public void OnEditingEvent(EditingEngineStatus status, string message)
         {
-            // The initial Unknown is overwritten at once by the conversion result.
-            EditingStatus myEditingStatus = EditingStatus.Unknown;
-            myEditingStatus = ConvertEditingStatus(status);
             // Publishes on whatever thread the engine raises the callback on, with the engine's
             // message passed along unchanged.
             ControlPanelViewModel.EventAggregator.GetEvent<EditingStatusEvent>().Publish(
-                new EditingStatusEventArgs(myEditingStatus, message));
+                new EditingStatusEventArgs(ConvertEditingStatus(status), message));
         }
 
         /// <summary>
@@ -352,15 +349,15 @@ namespace VirtualCamera
                     // attached only once. A DispatcherTimer ticks on the dispatcher of the thread
                     // that created it, so the first OpenSource call should come from the UI
                     // thread.
-                    if (_currentPostionTimer == null)
+                    if (_currentPositionTimer == null)
                     {
-                        _currentPostionTimer = new DispatcherTimer();
-                        _currentPostionTimer.Interval = TimeSpan.FromMilliseconds(TIMEPGROGRESS_INTERVAL);
-                        _currentPostionTimer.Tick += new EventHandler(_currentPostionTimer_Tick);
+                        _currentPositionTimer = new DispatcherTimer();
+                        _currentPositionTimer.Interval = TimeSpan.FromMilliseconds(TIMEPROGRESS_INTERVAL);
+                        _currentPositionTimer.Tick += new EventHandler(_currentPositionTimer_Tick);
                     }
                     // Restarting after every video open makes position reporting resume even if
                     // Stop had halted it.
-                    _currentPostionTimer.Start();
+                    _currentPositionTimer.Start();
                 }
             }
 
@@ -565,10 +562,10 @@ namespace VirtualCamera
 
         #endregion
 
-        private void _currentPostionTimer_Tick(object sender, EventArgs e)
+        private void _currentPositionTimer_Tick(object sender, EventArgs e)
         {
             // Reads the position directly from the engine on each tick, every
-            // TIMEPGROGRESS_INTERVAL milliseconds.
+            // TIMEPROGRESS_INTERVAL milliseconds.
             long current = _editingEngine.GetCurrentPosition();
             // This is the only place PositionChanged is published; ConvertEditingStatus never
             // produces it from engine events.

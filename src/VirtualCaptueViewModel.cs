@@ -306,8 +306,8 @@ namespace VirtualCamera
                 MenuItemSource viewRoot = new MenuItemSource(CaptureStrings.GetString("CaptureUI.View"), brush, null, null);
                 viewRoot.Items.Add(new MenuItemSource(CaptureStrings.ControlPanelName, brush, new DelegateCommand<object>(OnOpenControlPanel), null));
                 viewRoot.Items.Add(new Separator());
-                viewRoot.Items.Add(new MenuItemSource(CaptureStrings.AlwaysOnTop, brush, new DelegateCommand<object>(OnAwlaysOnTop), null));
-                viewRoot.Items.Add(new MenuItemSource(CaptureStrings.DisableOnTop, brush, new DelegateCommand<object>(OnDisableAwlaysOnTop), null));
+                viewRoot.Items.Add(new MenuItemSource(CaptureStrings.AlwaysOnTop, brush, new DelegateCommand<object>(OnAlwaysOnTop), null));
+                viewRoot.Items.Add(new MenuItemSource(CaptureStrings.DisableOnTop, brush, new DelegateCommand<object>(OnDisableAlwaysOnTop), null));
                 _menus.Add(viewRoot);
              
                 _menus.Add(new MenuItemSource(CaptureStrings.GetString("CaptureUI.Settings"), brush, new DelegateCommand<object>(OpenSettings), null));
@@ -331,8 +331,8 @@ namespace VirtualCamera
             if (!_isRecording)
             {
                 var track = sender as Track;
-                long durtaion = EditingEngineWrapper.Instance.GetDuration();
-                long time = (long)((e.GetPosition(track).X / track.ActualWidth) * durtaion);
+                long duration = EditingEngineWrapper.Instance.GetDuration();
+                long time = (long)((e.GetPosition(track).X / track.ActualWidth) * duration);
                 EditingEngineWrapper.Instance.Seek(time);
             }
         }
@@ -382,7 +382,7 @@ namespace VirtualCamera
         /// Updates both the saved setting and the live window; does nothing if the window is
         /// already on top.
         /// </summary>
-        private void OnAwlaysOnTop(object sender)
+        private void OnAlwaysOnTop(object sender)
         {
            if(!ApplicationSettings.Instance.IsAlwaysOnTop)
             {
@@ -392,10 +392,10 @@ namespace VirtualCamera
         }
 
         /// <summary>
-        /// Mirror of OnAwlaysOnTop: clears the setting and the window's Topmost, but only when they
+        /// Mirror of OnAlwaysOnTop: clears the setting and the window's Topmost, but only when they
         /// are set.
         /// </summary>
-        private void OnDisableAwlaysOnTop(object sender)
+        private void OnDisableAlwaysOnTop(object sender)
         {
             if (ApplicationSettings.Instance.IsAlwaysOnTop)
             {

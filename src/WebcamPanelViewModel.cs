@@ -64,7 +64,7 @@ namespace VirtualCamera
 
         #endregion Commands
 
-        #region Command Implementaions
+        #region Command Implementations
 
         protected override void Dispose(bool disposing)
         {
@@ -209,16 +209,16 @@ namespace VirtualCamera
             _webcams.Clear();
             _webcamsDictionary.Clear();
 
-            string monkierName = "";
+            string monikerName = "";
             string friendlyName = "";
             int deviceCount = EditingEngineWrapper.Instance.GetVideoCaptureDeviceCount();
             for (int n = 0; n < deviceCount; n++)
             {
-                EditingEngineWrapper.Instance.GetVideoCaptureDeviceByIndex(n, out monkierName, out friendlyName);
+                EditingEngineWrapper.Instance.GetVideoCaptureDeviceByIndex(n, out monikerName, out friendlyName);
                 if (!_webcamsDictionary.ContainsKey(friendlyName))
                 {
                     _webcams.Add(friendlyName);
-                    _webcamsDictionary.Add(friendlyName, monkierName);
+                    _webcamsDictionary.Add(friendlyName, monikerName);
                 }
             }
 
