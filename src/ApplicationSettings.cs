@@ -396,9 +396,9 @@ namespace VirtualCamera
 
         public static void ParseHotKeyCommand(long value, ref HotKeyCommand command, ref HotKey.ModifiedKeys modifiedKey, ref WindowsFormsKeys key)
         {
-            command = (HotKeyCommand)(int)(value / 10000);
-            modifiedKey = (HotKey.ModifiedKeys)(int)((value - (int)command * 10000L) / 1000);
-            key = (WindowsFormsKeys)(int)(value - (int)command * 10000L - (int)modifiedKey * 1000L);
+            command = (HotKeyCommand)(value / 10000);
+            modifiedKey = (HotKey.ModifiedKeys)((value - (int)command * 10000L) / 1000);
+            key = (WindowsFormsKeys)(value - (int)command * 10000L - (int)modifiedKey * 1000L);
         }
 
         public static long GenerateHotKey(HotKeyCommand command, HotKey.ModifiedKeys modifiedKey, WindowsFormsKeys key)
@@ -406,7 +406,7 @@ namespace VirtualCamera
             return (int)command * 10000L + (int)modifiedKey * 1000L + (int)key;
         }
 
-        public static string ConvertKeyToKeys(WindowsFormsKeys key)
+        public static string ConvertKeyToString(WindowsFormsKeys key)
         {
             switch (key)
             {

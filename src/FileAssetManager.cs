@@ -126,10 +126,10 @@ namespace VirtualCamera
         /// </summary>
         void _worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            AssetCreatedProgressEventArgs assetcreatedProgressEventArgs = e.UserState as AssetCreatedProgressEventArgs;
-            if (assetcreatedProgressEventArgs != null && assetcreatedProgressEventArgs.Request != null)
+            AssetCreatedProgressEventArgs assetCreatedProgressEventArgs = e.UserState as AssetCreatedProgressEventArgs;
+            if (assetCreatedProgressEventArgs != null && assetCreatedProgressEventArgs.Request != null)
             {
-                assetcreatedProgressEventArgs.Request.NotifyProgressChanged(e.ProgressPercentage, assetcreatedProgressEventArgs);
+                assetCreatedProgressEventArgs.Request.NotifyProgressChanged(e.ProgressPercentage, assetCreatedProgressEventArgs);
             }
         }
 

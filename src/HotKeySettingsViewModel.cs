@@ -317,7 +317,7 @@ namespace VirtualCamera
         /// <returns></returns>
         private Keys GetKeyByChar(string c)
         {
-            // Matching is by the text ApplicationSettings.ConvertKeyToKeys shows for a key, the form
+            // Matching is by the text ApplicationSettings.ConvertKeyToString shows for a key, the form
             // the hot-key boxes hold, ignoring case and surrounding spaces. The text is compared
             // with that of each defined Keys value from 0 to 254 and the first hit is returned, so
             // " p " gives Keys.P, "F5" gives Keys.F5 and "7" gives Keys.D7. Text that matches no
@@ -326,7 +326,7 @@ namespace VirtualCamera
             cc = cc.ToUpper();
             for (int i = 0; i <= 254; i++)
             {
-                if (Enum.IsDefined(typeof(Keys), i) && cc == ApplicationSettings.ConvertKeyToKeys((Keys)i).ToUpper())
+                if (Enum.IsDefined(typeof(Keys), i) && cc == ApplicationSettings.ConvertKeyToString((Keys)i).ToUpper())
                 {
                     return (Keys)i;
                 }
@@ -393,23 +393,23 @@ namespace VirtualCamera
         {
             // Formats a combination for display as the inverse of GenerateHotKey. A single
             // modifier becomes an "Alt + ", "Ctrl + " or "Shift + " prefix before the key text
-            // from ApplicationSettings.ConvertKeyToKeys. MOD_None gives the key text alone, and
+            // from ApplicationSettings.ConvertKeyToString. MOD_None gives the key text alone, and
             // any other modifier value gives an empty string.
             if (modifiedKey == ModifiedKeys.MOD_ALT)
             {
-                return "Alt + " + ApplicationSettings.ConvertKeyToKeys(key);
+                return "Alt + " + ApplicationSettings.ConvertKeyToString(key);
             }
             else if (modifiedKey == ModifiedKeys.MOD_CONTROL)
             {
-                return "Ctrl + " + ApplicationSettings.ConvertKeyToKeys(key);
+                return "Ctrl + " + ApplicationSettings.ConvertKeyToString(key);
             }
             else if (modifiedKey == ModifiedKeys.MOD_SHIFT)
             {
-                return "Shift + " + ApplicationSettings.ConvertKeyToKeys(key);
+                return "Shift + " + ApplicationSettings.ConvertKeyToString(key);
             }
             else if (modifiedKey == ModifiedKeys.MOD_None)
             {
-                return ApplicationSettings.ConvertKeyToKeys(key);
+                return ApplicationSettings.ConvertKeyToString(key);
             }
 
             return String.Empty;

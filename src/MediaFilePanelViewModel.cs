@@ -30,7 +30,7 @@ namespace VirtualCamera
         private VideoSourcePanelViewModel _videoSourcePanel;
         private List<string> _invalidFiles;
         private VideoSourceType _sourceType;
-        private int _currentPlayFile = -1;
+        private int _currentPlayedItem = -1;
 
         public MediaFilePanelViewModel(VideoSourcePanelViewModel parent, VideoSourceType type)
         {
@@ -54,7 +54,7 @@ namespace VirtualCamera
             get { return this._videoSourcePanel; }
         }
 
-        public List<VideoItemViewModel> SelectItems
+        public List<VideoItemViewModel> SelectedItems
         {
             get
             {
@@ -71,8 +71,8 @@ namespace VirtualCamera
 
         public int CurrentPlayedItem
         {
-            get { return this._currentPlayFile; }
-            set { this._currentPlayFile = value; }
+            get { return this._currentPlayedItem; }
+            set { this._currentPlayedItem = value; }
         }
 
         protected override void Dispose(bool disposing)
@@ -191,12 +191,11 @@ namespace VirtualCamera
 
         public void MoveItems(int newIndex, IList<VideoItemViewModel> items)
         {
-            int vectorIndex = newIndex;
-            int pastIndex;
+            int oldIndex;
             foreach (VideoItemViewModel item in items)
             {
-                pastIndex = Children.IndexOf(item);
-                Children.Move(pastIndex, vectorIndex);
+                oldIndex = Children.IndexOf(item);
+                Children.Move(oldIndex, newIndex);
             }
         }
 
@@ -204,8 +203,7 @@ namespace VirtualCamera
         {
             Dispatcher.BeginInvoke(new Action(() =>
                                                   {
-                                                      EditingStatus editStatus = args.Status;
-                                                      if (editStatus == EditingStatus.EndOfStream)
+                                                      if (args.Status == EditingStatus.EndOfStream)
                                                       {
                                                           VideoItemViewModel playItem = null;
                                                           CurrentPlayedItem = Children.IndexOf(Children.FirstOrDefault(c => (c as VideoItemViewModel).FullName == Parent.Parent.CurrentOpenedFile));
@@ -296,7 +294,7 @@ namespace VirtualCamera
             layer.Add(this._itemSelectAdorner);
             this._itemContainerView.Focus();
             this._itemContainerView.CaptureMouse();
-            this._itemContainerView.IsMouseCapturedChanged += new DependencyPropertyChangedEventHandler(this._view_IsMouseCapturedChanged);
+            this._itemContainerView.IsMouseCapturedChanged += new DependencyPropertyChangedEventHandler(this._itemContainerView_IsMouseCapturedChanged);
         }
 
         private void DrawSelectRectangle(Point newEndPoint)
@@ -332,11 +330,11 @@ namespace VirtualCamera
                 AdornerLayer layer = AdornerLayer.GetAdornerLayer(this._itemContainerView);
                 layer.Remove(this._itemSelectAdorner);
                 this._itemContainerView.ReleaseMouseCapture();
-                this._itemContainerView.IsMouseCapturedChanged -= new DependencyPropertyChangedEventHandler(this._view_IsMouseCapturedChanged);
+                this._itemContainerView.IsMouseCapturedChanged -= new DependencyPropertyChangedEventHandler(this._itemContainerView_IsMouseCapturedChanged);
             }
         }
 
-        private void _view_IsMouseCapturedChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void _itemContainerView_IsMouseCapturedChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (this._isSelectRectangle)
             {
@@ -364,9 +362,9 @@ namespace VirtualCamera
             {
                 VideoItemViewModel file = this.Children[index] as VideoItemViewModel;
                 FrameworkElement itemVisual = file.View;
-                var left = itemVisual.TranslatePoint(new Point(0, 0), this._itemContainerView);
-                var right = itemVisual.TranslatePoint(new Point(itemVisual.ActualWidth, itemVisual.ActualHeight), this._itemContainerView);
-                return new Rect(left, right);
+                var topLeft = itemVisual.TranslatePoint(new Point(0, 0), this._itemContainerView);
+                var bottomRight = itemVisual.TranslatePoint(new Point(itemVisual.ActualWidth, itemVisual.ActualHeight), this._itemContainerView);
+                return new Rect(topLeft, bottomRight);
             }
             return Rect.Empty;
         }
@@ -529,8 +527,7 @@ namespace VirtualCamera
 
         private void Load()
         {
-            FilesCache filesCache = new FilesCache();
-            FilesCache cache = filesCache.Load();
+            FilesCache cache = new FilesCache().Load();
             if (cache != null)
             {
                 List<string> items = this._sourceType == VideoSourceType.VideoFile ? cache.VideoFiles : cache.ImageFiles;

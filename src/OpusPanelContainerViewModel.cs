@@ -92,8 +92,7 @@ namespace VirtualCamera
         /// <returns>Header text.</returns>
         public override string ToString()
         {
-            string header = CaptureStrings.GetString("CaptureUI.Opus");
-            return header;
+            return CaptureStrings.GetString("CaptureUI.Opus");
         }
         #endregion
 

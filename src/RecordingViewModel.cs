@@ -29,7 +29,7 @@ namespace VirtualCamera
         /// Friendly name shown as selected; it can also hold a fixed entry's text or a stored value
         /// that matched no device.
         /// </summary>
-        private string _defaultAudioDevice;
+        private string _selectedAudioDevice;
 
         private ObservableCollection<string> _audioDevices = new ObservableCollection<string>();
 
@@ -97,14 +97,14 @@ namespace VirtualCamera
         {
             get
             {
-                return _defaultAudioDevice;
+                return _selectedAudioDevice;
             }
             set
             {
                 // A change notice is raised only when the value actually differs.
-                if (_defaultAudioDevice != value)
+                if (_selectedAudioDevice != value)
                 {
-                    _defaultAudioDevice = value;
+                    _selectedAudioDevice = value;
                     OnPropertyChanged("SelectedAudioDevice");                                       
                 }
             }
@@ -164,15 +164,15 @@ namespace VirtualCamera
 
             // A null stored value matches no moniker, so the null is kept; OnLoad then selects the
             // first entry.
-            string firendlyName = GetFriendlyName(ApplicationSettings.Instance.DefaultAudioDevice);
-            if (string.IsNullOrEmpty(firendlyName))
+            string friendlyName = GetFriendlyName(ApplicationSettings.Instance.DefaultAudioDevice);
+            if (string.IsNullOrEmpty(friendlyName))
             {
                 // for "Auto" or "Audio from video file"
-                _defaultAudioDevice =  ApplicationSettings.Instance.DefaultAudioDevice;
+                _selectedAudioDevice =  ApplicationSettings.Instance.DefaultAudioDevice;
             }
             else
             {
-                _defaultAudioDevice = firendlyName;
+                _selectedAudioDevice = friendlyName;
             }
         }
 
@@ -192,13 +192,13 @@ namespace VirtualCamera
                 {
                     // A null or empty saved device selects index 0, the "Auto" entry added first
                     // in GetAudioDevices.
-                    if (string.IsNullOrEmpty(_defaultAudioDevice))
+                    if (string.IsNullOrEmpty(_selectedAudioDevice))
                     {
                         cboAudioDevices.SelectedIndex = 0;
                     }
                     else
                     {
-                        cboAudioDevices.SelectedItem = _defaultAudioDevice;
+                        cboAudioDevices.SelectedItem = _selectedAudioDevice;
                     }
                 }
             }

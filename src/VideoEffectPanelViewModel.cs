@@ -28,7 +28,7 @@ namespace VirtualCamera
         /// Target for the selected category's view model. OnLoaded sets it, and
         /// box_SelectionChanged writes to it.
         /// </summary>
-        private ContentControl _contentContrl;
+        private ContentControl _contentControl;
         private ObservableCollection<VideoEffectCategoryItem> _effectCategory;
         /// <summary>
         /// Cache of category view models by type; it holds only the categories that have been
@@ -130,8 +130,7 @@ namespace VirtualCamera
         /// <returns>Header text.</returns>
         public override string ToString()
         {
-            string header = CaptureStrings.GetString("CaptureUI.Effect");
-            return header;
+            return CaptureStrings.GetString("CaptureUI.Effect");
         }
         #endregion
 
@@ -150,7 +149,7 @@ namespace VirtualCamera
                     box.SelectionChanged += box_SelectionChanged;
                 }
 
-                _contentContrl = ele.FindName("EffectsContainer") as ContentControl;
+                _contentControl = ele.FindName("EffectsContainer") as ContentControl;
 
                 box.SelectedIndex = _selectedIndex;
 
@@ -212,7 +211,7 @@ namespace VirtualCamera
                     {
                         model = _effects[item.Type];
                     }
-                    _contentContrl.Content = model;
+                    _contentControl.Content = model;
                 }
             }
         }

@@ -123,7 +123,7 @@ namespace VirtualCamera
 
                 if (videoFilePanel != null)
                 {
-                    return videoFilePanel.SelectItems.Count;
+                    return videoFilePanel.SelectedItems.Count;
                 }
 
                 return 0;
@@ -158,7 +158,7 @@ namespace VirtualCamera
                 // FileDrop data is an array of full file paths. They become file URIs and are
                 // added through the panel.
                 string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
-                IList<Uri> urls = ConvertStrinsToList(files);
+                IList<Uri> urls = ConvertStringsToList(files);
                 (Parent as MediaFilePanelViewModel).AddMediaFiles(urls);
                 return;
             }
@@ -224,12 +224,12 @@ namespace VirtualCamera
                 // horizontal middle and 80% down the snapshot. For example, a cursor at (40, 30)
                 // with a 100x60 adorner gives (40-50, 30-48) = (-10, -18).
                 System.Drawing.Point cursorScreenPoint = System.Windows.Forms.Cursor.Position;
-                Point _pointToWin = _view.PointFromScreen(new Point(cursorScreenPoint.X, cursorScreenPoint.Y));
+                Point pointInView = _view.PointFromScreen(new Point(cursorScreenPoint.X, cursorScreenPoint.Y));
                 Size adornerSize = _adornerElement.DesiredSize;
                 const double wScale = 0.5;
                 const double hScale = 0.8;
-                Point offsetPoint = new Point(_pointToWin.X - adornerSize.Width * wScale,
-                                              _pointToWin.Y - adornerSize.Height * hScale);
+                Point offsetPoint = new Point(pointInView.X - adornerSize.Width * wScale,
+                                              pointInView.Y - adornerSize.Height * hScale);
                 return offsetPoint;
             }
         }
@@ -238,9 +238,9 @@ namespace VirtualCamera
         {
             // A drag starts only when the panel has a selection. The drop side recognises a
             // reorder only when this data's type is List<VideoItemViewModel>.
-            if ((Parent as MediaFilePanelViewModel).SelectItems != null && (Parent as MediaFilePanelViewModel).SelectItems.Count > 0)
+            if ((Parent as MediaFilePanelViewModel).SelectedItems != null && (Parent as MediaFilePanelViewModel).SelectedItems.Count > 0)
             {
-                DragDrop.DoDragDrop(_view, (Parent as MediaFilePanelViewModel).SelectItems,
+                DragDrop.DoDragDrop(_view, (Parent as MediaFilePanelViewModel).SelectedItems,
                  DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link);
             }
         }
@@ -282,16 +282,16 @@ namespace VirtualCamera
         {
             // The adorner shows this view model itself through the DragAdornerTemplate resource,
             // looked up from the view.
-            ContentControl adoner = new ContentControl() { Content = this };
+            ContentControl adorner = new ContentControl() { Content = this };
             DataTemplate template = _view.FindResource("DragAdornerTemplate") as DataTemplate;
             if (template != null)
             {
-                adoner.ContentTemplate = template;
+                adorner.ContentTemplate = template;
                 // Measuring sets the DesiredSize that the adorner rectangle and RelativeOffset
                 // read. Without a DataTemplate the element stays unmeasured and its size is zero.
-                adoner.Measure(AdornerElementSize);
+                adorner.Measure(AdornerElementSize);
             }
-            _adornerElement = adoner;
+            _adornerElement = adorner;
         }
 
         private void DeleteSelf(object sender)
@@ -323,7 +323,7 @@ namespace VirtualCamera
         /// </summary>
         /// <param name="files"></param>
         /// <returns></returns>
-        private IList<Uri> ConvertStrinsToList(string[] files)
+        private IList<Uri> ConvertStringsToList(string[] files)
         {
             // Returns an empty list for null or empty input. Each entry must be an absolute path
             // for new Uri to accept it.
@@ -419,24 +419,24 @@ namespace VirtualCamera
             }
             else if ((Keyboard.Modifiers & ModifierKeys.Shift) > 0)
             {
-                MediaFilePanelViewModel _panel = Parent as MediaFilePanelViewModel;
+                MediaFilePanelViewModel panel = Parent as MediaFilePanelViewModel;
                 // The anchor is the first selected item in list order, not the last one clicked.
                 // The range between it and this item is selected and earlier selections are kept.
                 // For example, with 2 and 5 selected, Shift-click on 7 selects 2 to 7, and
                 // Shift-click on 0 swaps the bounds and selects 0 to 2.
-                TreeViewItemModel last = _panel.Children.FirstOrDefault((sItem) => sItem.IsSelected);
-                if (last != null)
+                TreeViewItemModel anchor = panel.Children.FirstOrDefault((sItem) => sItem.IsSelected);
+                if (anchor != null)
                 {
-                    int first = _panel.Children.IndexOf(last);
-                    int current = _panel.Children.IndexOf(this);
+                    int first = panel.Children.IndexOf(anchor);
+                    int current = panel.Children.IndexOf(this);
                     if (first > current)
                     {
                         first = current;
-                        current = _panel.Children.IndexOf(last);
+                        current = panel.Children.IndexOf(anchor);
                     }
                     for (int i = first; i <= current; i++)
                     {
-                        _panel.Children[i].IsSelected = true;
+                        panel.Children[i].IsSelected = true;
                     }
                 }
                 else

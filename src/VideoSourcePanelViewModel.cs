@@ -28,7 +28,7 @@ namespace VirtualCamera
         /// Target for the selected category's panel. OnLoaded sets it, and box_SelectionChanged
         /// writes to it.
         /// </summary>
-        private ContentControl _contentContrl;
+        private ContentControl _contentControl;
         private ObservableCollection<VideoSourceCategoryItem> _sourceCategory;
         /// <summary>
         /// Panel of each source type, one per category item.
@@ -136,8 +136,7 @@ namespace VirtualCamera
         /// <returns>Header text.</returns>
         public override string ToString()
         {
-            string header = CaptureStrings.GetString("CaptureUI.VideoSource");
-            return header;
+            return CaptureStrings.GetString("CaptureUI.VideoSource");
         }
         #endregion
 
@@ -148,7 +147,7 @@ namespace VirtualCamera
             if (ele != null)
             {
                 ListBox box = ele.FindName("CategoryName") as ListBox;
-                _contentContrl = ele.FindName("SourcesContainer") as ContentControl;
+                _contentControl = ele.FindName("SourcesContainer") as ContentControl;
                 if (box != null)
                 {
                     // The handler is attached and the container found before SelectedIndex is set,
@@ -181,7 +180,7 @@ namespace VirtualCamera
                 if (item != null)
                 {
                     _selectedIndex = box.SelectedIndex;
-                    _contentContrl.Content = _sources[item.Type];
+                    _contentControl.Content = _sources[item.Type];
                 }
             }
         }

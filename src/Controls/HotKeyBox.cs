@@ -104,7 +104,7 @@ namespace VirtualCamera.Controls
                 if (key != Keys.Alt && key != Keys.None)
                 {
                     KeyValue = key;
-                    this.Text = "Alt + " + ApplicationSettings.ConvertKeyToKeys(KeyValue);
+                    this.Text = "Alt + " + ApplicationSettings.ConvertKeyToString(KeyValue);
                 }
                 else
                 {
@@ -119,7 +119,7 @@ namespace VirtualCamera.Controls
                 if (key != Keys.Control && key != Keys.None)
                 {
                     KeyValue = key;
-                    this.Text = "Ctrl + " + ApplicationSettings.ConvertKeyToKeys(KeyValue);
+                    this.Text = "Ctrl + " + ApplicationSettings.ConvertKeyToString(KeyValue);
                 }
                 else
                 {
@@ -134,7 +134,7 @@ namespace VirtualCamera.Controls
                 if (key != Keys.Shift && key != Keys.None)
                 {
                     KeyValue = key;
-                    this.Text = "Shift + " + ApplicationSettings.ConvertKeyToKeys(KeyValue);
+                    this.Text = "Shift + " + ApplicationSettings.ConvertKeyToString(KeyValue);
                 }
                 else
                 {
@@ -149,7 +149,7 @@ namespace VirtualCamera.Controls
                 // cannot be converted.
                 ModifiedKey = ModifiedKeys.MOD_None;
                 KeyValue = key;
-                this.Text =  ApplicationSettings.ConvertKeyToKeys(KeyValue);
+                this.Text =  ApplicationSettings.ConvertKeyToString(KeyValue);
             }
 
             e.Handled = true;

@@ -64,9 +64,9 @@ namespace VirtualCamera.Serialization
                 XmlSerializer xmlSeri = new XmlSerializer(typeof(FilesCache));
                 stream = new FileStream(ApplicationSettings.AppDataFolder + @"\Files.xml", FileMode.Open, FileAccess.Read, FileShare.Read);
 
-                FilesCache fileCachedSession = xmlSeri.Deserialize(stream) as FilesCache;
+                FilesCache cache = xmlSeri.Deserialize(stream) as FilesCache;
                 stream.Close();
-                return fileCachedSession;
+                return cache;
             }
             catch (Exception)
             {

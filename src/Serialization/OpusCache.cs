@@ -86,9 +86,9 @@ namespace VirtualCamera.Serialization
                 XmlSerializer s = new XmlSerializer(typeof(OpusCache));
                 stream = new FileStream(ApplicationSettings.AppDataFolder + "\\" + "OpusFiles.xml",
                     FileMode.Open, FileAccess.Read, FileShare.Read);
-                OpusCache param = s.Deserialize(stream) as OpusCache;
+                OpusCache cache = s.Deserialize(stream) as OpusCache;
                 stream.Close();
-                return param;
+                return cache;
             }
             catch (Exception) { }
             finally
