@@ -45,7 +45,7 @@ namespace VirtualCamera
     }
 
     /// <summary>
-    /// Converter class for Preview.
+    /// Converter class for Exit.
     /// </summary>
     public class IsExitConverter : IValueConverter
     {
@@ -77,20 +77,20 @@ namespace VirtualCamera
         {
             // ConverterParameter must be a boxed AnimationSpeed; a plain string from markup would
             // fail this cast.
-            AnimationSpeed param = (AnimationSpeed)value;
-            AnimationSpeed param_current = (AnimationSpeed)parameter;
+            AnimationSpeed current = (AnimationSpeed)value;
+            AnimationSpeed option = (AnimationSpeed)parameter;
             // Only the three named speeds can match. With value Normal and parameter Normal the
             // result is true, and with value Fast and parameter Normal it is false. None never
             // yields true, even when both are None.
-            if (param_current == AnimationSpeed.Slow && param == AnimationSpeed.Slow)
+            if (option == AnimationSpeed.Slow && current == AnimationSpeed.Slow)
             {
                 return true;
             }
-            else if (param_current == AnimationSpeed.Normal && param == AnimationSpeed.Normal)
+            else if (option == AnimationSpeed.Normal && current == AnimationSpeed.Normal)
             {
                 return true;
             }
-            else if (param_current == AnimationSpeed.Fast && param == AnimationSpeed.Fast)
+            else if (option == AnimationSpeed.Fast && current == AnimationSpeed.Fast)
             {
                 return true;
             }
@@ -100,29 +100,29 @@ namespace VirtualCamera
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            bool value_bool = (bool)value;
-            AnimationSpeed param_current = (AnimationSpeed)parameter;
+            bool isChecked = (bool)value;
+            AnimationSpeed option = (AnimationSpeed)parameter;
 
             // A checked control returns its own option, and a checked control whose parameter is
             // None sets the source to None. An unchecked control leaves the source unchanged, so
             // the button a new choice unchecks does not overwrite that choice.
-            if (value_bool)
+            if (isChecked)
             {
-                if (param_current == AnimationSpeed.Slow)
+                if (option == AnimationSpeed.Slow)
                 {
                     return AnimationSpeed.Slow;
                 }
-                else if (param_current == AnimationSpeed.Normal)
+                else if (option == AnimationSpeed.Normal)
                 {
                     return AnimationSpeed.Normal;
                 }
-                else if (param_current == AnimationSpeed.Fast)
+                else if (option == AnimationSpeed.Fast)
                 {
                     return AnimationSpeed.Fast;
                 }
             }
 
-            return value_bool ? (object)AnimationSpeed.None : Binding.DoNothing;
+            return isChecked ? AnimationSpeed.None : Binding.DoNothing;
         }
 
         #endregion
@@ -137,19 +137,19 @@ namespace VirtualCamera
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            AnimationSize param = (AnimationSize)value;
-            AnimationSize param_current = (AnimationSize)parameter;
+            AnimationSize current = (AnimationSize)value;
+            AnimationSize option = (AnimationSize)parameter;
             // Same rule as the speed converter: true only when value and parameter are the same
             // one of Small, Medium or Large.
-            if (param_current == AnimationSize.Small && param == AnimationSize.Small)
+            if (option == AnimationSize.Small && current == AnimationSize.Small)
             {
                 return true;
             }
-            else if (param_current == AnimationSize.Medium && param == AnimationSize.Medium)
+            else if (option == AnimationSize.Medium && current == AnimationSize.Medium)
             {
                 return true;
             }
-            else if (param_current == AnimationSize.Large && param == AnimationSize.Large)
+            else if (option == AnimationSize.Large && current == AnimationSize.Large)
             {
                 return true;
             }
@@ -159,28 +159,28 @@ namespace VirtualCamera
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            bool value_bool = (bool)value;
-            AnimationSize param_current = (AnimationSize)parameter;
+            bool isChecked = (bool)value;
+            AnimationSize option = (AnimationSize)parameter;
 
             // true maps back to the parameter's size, or to None for a parameter of None; false
             // leaves the source unchanged, as in the speed converter.
-            if (value_bool)
+            if (isChecked)
             {
-                if (param_current == AnimationSize.Small)
+                if (option == AnimationSize.Small)
                 {
                     return AnimationSize.Small;
                 }
-                else if (param_current == AnimationSize.Medium)
+                else if (option == AnimationSize.Medium)
                 {
                     return AnimationSize.Medium;
                 }
-                else if (param_current == AnimationSize.Large)
+                else if (option == AnimationSize.Large)
                 {
                     return AnimationSize.Large;
                 }
             }
 
-            return value_bool ? (object)AnimationSize.None : Binding.DoNothing;
+            return isChecked ? AnimationSize.None : Binding.DoNothing;
         }
 
         #endregion

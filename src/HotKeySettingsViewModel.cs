@@ -4,7 +4,7 @@
  * which decodes each stored entry into command, modifier and key, formats it with GetHotKeyString
  * and assigns it through the matching property. Every property setter refuses a value that another
  * shortcut already uses. Save goes the other way: it parses each property's text with
- * GenerateHotKey and GetKeyByChar. For every entry whose combination changed, it rewrites the
+ * ParseHotKeyString and GetKeyByText. For every entry whose combination changed, it rewrites the
  * stored value and moves the registration in ControlPanelViewModel.HotKeyManager.
  */
 using System;
@@ -228,27 +228,27 @@ namespace VirtualCamera
                 newKeyValue = keyValue;
                 if (hotKeyCommand == HotKeyCommand.Play)
                 {
-                    GenerateHotKey(PlayHotKey, ref newModifiedKey, ref newKeyValue);
+                    ParseHotKeyString(PlayHotKey, ref newModifiedKey, ref newKeyValue);
                 }
                 else if (hotKeyCommand == HotKeyCommand.Stop)
                 {
-                    GenerateHotKey(StopHotKey, ref newModifiedKey, ref newKeyValue);
+                    ParseHotKeyString(StopHotKey, ref newModifiedKey, ref newKeyValue);
                 }
                 else if (hotKeyCommand == HotKeyCommand.Snap)
                 {
-                    GenerateHotKey(SnapHotKey, ref newModifiedKey, ref newKeyValue);
+                    ParseHotKeyString(SnapHotKey, ref newModifiedKey, ref newKeyValue);
                 }
                 else if (hotKeyCommand == HotKeyCommand.Recording)
                 {
-                    GenerateHotKey(RecordingHotKey, ref newModifiedKey, ref newKeyValue);
+                    ParseHotKeyString(RecordingHotKey, ref newModifiedKey, ref newKeyValue);
                 }
                 else if (hotKeyCommand == HotKeyCommand.CreateAnimation)
                 {
-                    GenerateHotKey(AnimationHotKey, ref newModifiedKey, ref newKeyValue);
+                    ParseHotKeyString(AnimationHotKey, ref newModifiedKey, ref newKeyValue);
                 }
                 else if (hotKeyCommand == HotKeyCommand.Expand)
                 {
-                    GenerateHotKey(ControlPanelHotKey, ref newModifiedKey, ref newKeyValue);
+                    ParseHotKeyString(ControlPanelHotKey, ref newModifiedKey, ref newKeyValue);
                 }
                 // An entry whose combination is unchanged is left alone, and its registration is
                 // not touched.
@@ -311,22 +311,22 @@ namespace VirtualCamera
 
         #region Private Methods
         /// <summary>
-        /// Get keys by char.
+        /// Get keys by text.
         /// </summary>
-        /// <param name="c"></param>
+        /// <param name="text"></param>
         /// <returns></returns>
-        private Keys GetKeyByChar(string c)
+        private Keys GetKeyByText(string text)
         {
             // Matching is by the text ApplicationSettings.ConvertKeyToString shows for a key, the form
             // the hot-key boxes hold, ignoring case and surrounding spaces. The text is compared
             // with that of each defined Keys value from 0 to 254 and the first hit is returned, so
             // " p " gives Keys.P, "F5" gives Keys.F5 and "7" gives Keys.D7. Text that matches no
             // Keys value in that range, including an empty key part, gives Keys.None.
-            string cc = c.Trim();
-            cc = cc.ToUpper();
+            string keyText = text.Trim();
+            keyText = keyText.ToUpper();
             for (int i = 0; i <= 254; i++)
             {
-                if (Enum.IsDefined(typeof(Keys), i) && cc == ApplicationSettings.ConvertKeyToString((Keys)i).ToUpper())
+                if (Enum.IsDefined(typeof(Keys), i) && keyText == ApplicationSettings.ConvertKeyToString((Keys)i).ToUpper())
                 {
                     return (Keys)i;
                 }
@@ -340,7 +340,7 @@ namespace VirtualCamera
         /// <param name="value"></param>
         /// <param name="modifiedKey"></param>
         /// <param name="key"></param>
-        private void GenerateHotKey(string value, ref ModifiedKeys modifiedKey, ref Keys key)
+        private void ParseHotKeyString(string value, ref ModifiedKeys modifiedKey, ref Keys key)
         {
             // The text is split on '+': "Ctrl + P" gives "Ctrl " and " P", read as MOD_CONTROL and
             // Keys.P. The modifier word is matched case-insensitively against alt, ctrl and shift,
@@ -352,8 +352,7 @@ namespace VirtualCamera
             {
                 return;
             }
-            char c = '+';
-            string[] hotKey = value.Split(c); 
+            string[] hotKey = value.Split('+'); 
             if (hotKey.Length == 2)
             {
                 string modifiedKeyString = hotKey[0].Trim().ToLower();
@@ -374,12 +373,12 @@ namespace VirtualCamera
                     modifiedKey = ModifiedKeys.MOD_None;
                 }
 
-                key = GetKeyByChar(hotKey[1].Trim());
+                key = GetKeyByText(hotKey[1].Trim());
             }
             else
             {
                 modifiedKey = ModifiedKeys.MOD_None;
-                key = GetKeyByChar(hotKey[0].Trim());
+                key = GetKeyByText(hotKey[0].Trim());
             }
         }
 
@@ -391,7 +390,7 @@ namespace VirtualCamera
         /// <returns></returns>
         private string GetHotKeyString(ModifiedKeys modifiedKey, Keys key)
         {
-            // Formats a combination for display as the inverse of GenerateHotKey. A single
+            // Formats a combination for display as the inverse of ParseHotKeyString. A single
             // modifier becomes an "Alt + ", "Ctrl + " or "Shift + " prefix before the key text
             // from ApplicationSettings.ConvertKeyToString. MOD_None gives the key text alone, and
             // any other modifier value gives an empty string.

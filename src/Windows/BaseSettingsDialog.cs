@@ -20,13 +20,12 @@ namespace VirtualCamera.Windows
         /// </summary>
         public BaseSettingsDialog()
         {
-            var windowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
             DefaultStyleKey = typeof(BaseSettingsDialog);
             if (OwnerHandle != IntPtr.Zero)
             {
                 var helper = new WindowInteropHelper(this) { Owner = OwnerHandle };
             }
-            WindowStartupLocation = windowStartupLocation;
+            WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
         }
 
         /// <summary>

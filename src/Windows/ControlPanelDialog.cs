@@ -37,7 +37,6 @@ namespace VirtualCamera.Windows
         public ControlPanelDialog(Window parent)
         {
             this._parent = parent;
-            WindowStartupLocation st = WindowStartupLocation.Manual;
             this.DefaultStyleKey = typeof(ControlPanelDialog);
             this.Left = parent.RestoreBounds.Right;
             this.Top = parent.RestoreBounds.Top;
@@ -47,7 +46,7 @@ namespace VirtualCamera.Windows
                 h.Owner = OwnerHandle;
             }
 
-            WindowStartupLocation = st;
+            WindowStartupLocation = WindowStartupLocation.Manual;
         }
 
         public string StartColor
@@ -120,9 +119,7 @@ namespace VirtualCamera.Windows
 
         void TitleBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            double pos = Mouse.GetPosition(_parent).X;
-
-            _lastPos = pos;
+            _lastPos = Mouse.GetPosition(_parent).X;
 
             if (_dragTimer == null)
             {

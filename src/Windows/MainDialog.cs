@@ -51,7 +51,6 @@ namespace VirtualCamera.Windows
         public event MainMenuClosingHandler MainMenuClosing;
         public MainDialog()
         {
-            WindowStartupLocation windowStartPos = WindowStartupLocation.CenterOwner;
             // Pointing DefaultStyleKey at MainDialog makes subclasses such as MainWindow pick up
             // the MainDialog style, and with it the template parts below.
             this.DefaultStyleKey = typeof(MainDialog);
@@ -63,7 +62,7 @@ namespace VirtualCamera.Windows
                 // window, so CenterOwner then centres on that native window.
                 wih.Owner = OwnerHandle;
             }
-            WindowStartupLocation = windowStartPos;
+            WindowStartupLocation = WindowStartupLocation.CenterOwner;
         }
         public Popup ThemePopup
         {
