@@ -202,42 +202,42 @@ namespace VirtualCamera
         private void brightnessSlider_DragDelta(object sender
             , System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
-            _brightness = Convert.ToDouble((sender as Slider).Value);
+            _brightness = (sender as Slider).Value;
             EditingEngineWrapper.Instance.AdjustBrightness((int)_brightness);
         }
 
         private void contrastSlider_DragDelta(object sender
           , System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
-            _contrast = Convert.ToDouble((sender as Slider).Value);
+            _contrast = (sender as Slider).Value;
             EditingEngineWrapper.Instance.AdjustContrast((int)_contrast);
         }
 
         private void hueSlider_DragDelta(object sender
           , System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
-            _hue = Convert.ToDouble((sender as Slider).Value);
+            _hue = (sender as Slider).Value;
             EditingEngineWrapper.Instance.AdjustHue((int)_hue);
         }
 
         private void redSlider_DragDelta(object sender
           , System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
-            _red = Convert.ToDouble((sender as Slider).Value);
+            _red = (sender as Slider).Value;
             EditingEngineWrapper.Instance.AdjustRed((int)_red);
         }
 
         private void greenSlider_DragDelta(object sender
          , System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
-            _green = Convert.ToDouble((sender as Slider).Value);
+            _green = (sender as Slider).Value;
             EditingEngineWrapper.Instance.AdjustGreen((int)_green);
         }
 
         private void blueSlider_DragDelta(object sender
          , System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
-            _blue = Convert.ToDouble((sender as Slider).Value);
+            _blue = (sender as Slider).Value;
             EditingEngineWrapper.Instance.AdjustBlue((int)_blue);
         }
 

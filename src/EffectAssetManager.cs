@@ -33,7 +33,7 @@ namespace VirtualCamera
         /// touched under _locker.
         /// </summary>
         private List<EffectRequest> _requests;
-        private IEffectsManager _effecsManager;
+        private IEffectsManager _effectsManager;
         private DefaultDispatcher _appDispatcher;
         /// <summary>
         /// Guards _requests and _isAbort.
@@ -44,9 +44,9 @@ namespace VirtualCamera
         {
             _appDispatcher = new DefaultDispatcher();
 
-            _effecsManager = new EffectsManagerClass();
+            _effectsManager = new EffectsManagerClass();
             // Registers this object so the manager calls OnEffectChanged for later changes.
-            _effecsManager.AddEffectChangedCallback(this);
+            _effectsManager.AddEffectChangedCallback(this);
 
             this._requests = new List<EffectRequest>();
             _worker = new BackgroundWorker();
@@ -96,9 +96,9 @@ namespace VirtualCamera
         {
             if (disposing)
             {
-                if (_effecsManager != null)
+                if (_effectsManager != null)
                 {
-                    Marshal.ReleaseComObject(_effecsManager);
+                    Marshal.ReleaseComObject(_effectsManager);
                 }
             }
 
@@ -107,7 +107,7 @@ namespace VirtualCamera
 
         public uint GetEffectCountByType(EffectType type)
         {
-            return _effecsManager.GetEffectCountByType(type); ;
+            return _effectsManager.GetEffectCountByType(type);
         }
 
         /// <summary>
@@ -130,17 +130,17 @@ namespace VirtualCamera
 
         public void AddEffect(string effectPath)
         {
-            if (_effecsManager != null)
+            if (_effectsManager != null)
             {
-                _effecsManager.AddEffect(effectPath);
+                _effectsManager.AddEffect(effectPath);
             }
         }
 
-        public void DefEffect(Guid guid)
+        public void DelEffect(Guid guid)
         {
-            if (_effecsManager != null)
+            if (_effectsManager != null)
             {
-                _effecsManager.DelEffect(guid);
+                _effectsManager.DelEffect(guid);
             }
         }
 
@@ -153,7 +153,7 @@ namespace VirtualCamera
         {
             if (pEffect != null && type == EffectChangedType.EffChged_Add)
             {
-                var cacheAsset = CreateEffectAsset(ConverterEffectType(pEffect.type), pEffect.Guid,
+                var cacheAsset = CreateEffectAsset(ConvertEffectType(pEffect.type), pEffect.Guid,
                             pEffect);
                 if (EffectChanged != null)
                 {
@@ -224,7 +224,7 @@ namespace VirtualCamera
                         uint effectsCount=0;
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            effectsCount = _effecsManager.GetEffectCount();
+                            effectsCount = _effectsManager.GetEffectCount();
                         }));
 
                         // effectIndex counts only effects whose type matches param.Type, while i
@@ -246,7 +246,7 @@ namespace VirtualCamera
                             // 确保在UI事件里创建，因为部分控件需要访问远程资源（模型）
                             Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                effect = _effecsManager.GetEffectByIndex(i);
+                                effect = _effectsManager.GetEffectByIndex(i);
 
                                 if (effect != null && effect.type == param.Type)
                                 {
@@ -255,7 +255,7 @@ namespace VirtualCamera
                                         if (effectIndex <= (param.EffectsCount-1+param.StartIndex) ||
                                             param.EffectsCount==0)
                                         {
-                                            var asset = CreateEffectAsset(ConverterEffectType(effect.type), effect.Guid,
+                                            var asset = CreateEffectAsset(ConvertEffectType(effect.type), effect.Guid,
                                                     effect);
 
                                             if (asset != null)
@@ -293,16 +293,16 @@ namespace VirtualCamera
                         Action search = null;
 
                         Guid guid;
-                        // EffectPath must hold a GUID string; anything else produces no report for
+                        // EffectGuid must hold a GUID string; anything else produces no report for
                         // the request.
-                        if (Guid.TryParse(param.EffectPath, out guid))
+                        if (Guid.TryParse(param.EffectGuid, out guid))
                         {
                             search = () =>
                                 {
-                                    IEffect effect = this._effecsManager.GetEffectByGuid(guid);
+                                    IEffect effect = this._effectsManager.GetEffectByGuid(guid);
                                     if (effect != null)
                                     {
-                                        var asset = CreateEffectAsset(ConverterEffectType(effect.type), effect.Guid, effect);
+                                        var asset = CreateEffectAsset(ConvertEffectType(effect.type), effect.Guid, effect);
                                         if (asset != null)
                                         {
                                             // A single lookup completes the request, so it reports
@@ -357,16 +357,16 @@ namespace VirtualCamera
         /// The path argument is the effect's full name. Its cache file sits in AppCacheFolder,
         /// named by CacheHelper.GetCacheFileName with CacheExtension appended.
         /// </summary>
-        private EffectAsset CreateAssetByCache(VideoEffectType type, Guid guid, string thumbnailFile) 
+        private EffectAsset CreateAssetByCache(VideoEffectType type, Guid guid, string effectFile) 
         {
-            //-- thumbnail file does not exists.
-            if (File.Exists(thumbnailFile) == false)
+            //-- effect file does not exist.
+            if (File.Exists(effectFile) == false)
             {
                 return null;
             }
 
             var filename = ApplicationSettings.AppCacheFolder + "\\" +
-                VirtualCamera.Serialization.CacheHelper.GetCacheFileName(thumbnailFile) +
+                VirtualCamera.Serialization.CacheHelper.GetCacheFileName(effectFile) +
                 ApplicationSettings.CacheExtension;
 
             if (File.Exists(filename)) // -- cache file exists
@@ -402,7 +402,7 @@ namespace VirtualCamera
                     var asset = new EffectAsset(type);
                     if (asset != null)
                     {
-                        asset.FullName = new Uri(thumbnailFile);
+                        asset.FullName = new Uri(effectFile);
                         asset.GUID = guid;
                         asset.Deserialize(cache.CacheInfo as EffectInfo);
                         return asset;
@@ -416,7 +416,7 @@ namespace VirtualCamera
         /// <summary>
         /// Maps native effect types onto the app's categories; any type not listed becomes Unknown.
         /// </summary>
-        private VideoEffectType ConverterEffectType(EffectType type)
+        private VideoEffectType ConvertEffectType(EffectType type)
         {
             switch (type)
             {

@@ -175,11 +175,11 @@ namespace VirtualCamera
                     localBottomRight.x = int.Parse(RightBottomX.Text);
                     localBottomRight.y = int.Parse(RightBottomY.Text);
 
-                    tagPOINT localBottomLEft = new tagPOINT();
-                    localBottomLEft.x = int.Parse(LeftBottomX.Text);
-                    localBottomLEft.y = int.Parse(LeftBottomY.Text);
+                    tagPOINT localBottomLeft = new tagPOINT();
+                    localBottomLeft.x = int.Parse(LeftBottomX.Text);
+                    localBottomLeft.y = int.Parse(LeftBottomY.Text);
 
-                    ((IScenes)scene).AddScene(localTopLeft, localTopRight, localBottomRight, localBottomLEft);
+                    ((IScenes)scene).AddScene(localTopLeft, localTopRight, localBottomRight, localBottomLeft);
 
                     creator.CreateEffect(type, FileSelector.FileName, fullpath,
                         int.Parse(LeftTopX.Text), int.Parse(LeftTopY.Text), scene);

@@ -11,7 +11,7 @@ namespace VirtualCamera
     public class VideoEffectItemViewModel : TreeViewItemModel
     {
         private EffectAsset _asset;
-        private static bool _hasSnaped;
+        private static bool _hasSnapped;
         #region Construtor
         public VideoEffectItemViewModel(EffectAsset asset, TreeViewModel parent)
             : base(parent)
@@ -131,7 +131,7 @@ namespace VirtualCamera
             ControlPanelViewModel.EventAggregator
                    .GetEvent<EditingActionEvent>()
                    .Publish(new EditingActionEventArgs(EditingAction.DeleteEffect, _asset.GUID));
-            ((FavoriteEffectViewModel)base.Parent).RemvoeEffect(this);
+            ((FavoriteEffectViewModel)base.Parent).RemoveEffect(this);
         }
 
         private void HandleEditingActionEvent(EditingActionEventArgs args)
@@ -172,9 +172,9 @@ namespace VirtualCamera
 
         private void ApplyEffect()
         {
-            if (!_hasSnaped && this._asset.EffectType == VideoEffectType.Background)
+            if (!_hasSnapped && this._asset.EffectType == VideoEffectType.Background)
             {
-                _hasSnaped = true;
+                _hasSnapped = true;
                 BackgroundSnap wnd = new BackgroundSnap();
                 wnd.Owner = MainWindow.Instance;
                 wnd.ShowDialog();

@@ -22,11 +22,11 @@ namespace VirtualCamera
     }
 
     /// <summary>
-    /// Parameter of a Parse request: EffectPath holds the effect's GUID as a string.
+    /// Parameter of a Parse request: EffectGuid holds the effect's GUID as a string.
     /// </summary>
     public class ParseEffectParam
     {
-        public string EffectPath { get; set; }
+        public string EffectGuid { get; set; }
     }
 
     public class EffectCreatedProgressEventArgs

@@ -237,11 +237,11 @@ namespace VirtualCamera
                     // must be that type here. An existing item with the same effect type is
                     // replaced, which keeps at most one item per type. Selecting a second effect
                     // of an already listed type drops the old item before the new one is added.
-                    foreach (AppliedEffectItemViewModel existingAsset in this.Children)
+                    foreach (AppliedEffectItemViewModel existingModel in this.Children)
                     {
-                        if (existingAsset.Type == effAsset.EffectType)
+                        if (existingModel.Type == effAsset.EffectType)
                         {
-                            this.Children.Remove(existingAsset);
+                            this.Children.Remove(existingModel);
                             break;
                         }
                     }

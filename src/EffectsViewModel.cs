@@ -271,7 +271,7 @@ namespace VirtualCamera
                         // Only after the user confirms is the effect taken off the picture, removed
                         // from the manager by GUID and a Removed event published with its asset.
                         EditingEngineWrapper.Instance.DeleteEffect((this.Children[i] as VideoEffectItemViewModel).GUID);
-                        _effectsManager.DefEffect((this.Children[i] as VideoEffectItemViewModel).GUID);
+                        _effectsManager.DelEffect((this.Children[i] as VideoEffectItemViewModel).GUID);
 
                         ControlPanelViewModel.EventAggregator.GetEvent<EffectEvent>().Publish(new EffectEventArgs(EffectEventType.Removed, (this.Children[i] as VideoEffectItemViewModel).Asset));
                         this.Children.RemoveAt(i);
@@ -292,7 +292,7 @@ namespace VirtualCamera
                             // fire, so the page is cleared and refetched here to pull the next
                             // item forward.
                             this.Children.Clear();
-                            EnumEffects((uint)PAGESIZE * (uint)(CurrentPage - 1), PAGESIZE);
+                            EnumEffects(PAGESIZE * (CurrentPage - 1), PAGESIZE);
                         }
                     }
                 }
@@ -315,7 +315,7 @@ namespace VirtualCamera
             this.Children.Clear();
             // The start index is PAGESIZE times the zero-based page; for example, page 3 starts at
             // 30 and asks for 15 items.
-            EnumEffects((uint)PAGESIZE * ((uint)newValue - 1), PAGESIZE);
+            EnumEffects(PAGESIZE * ((uint)newValue - 1), PAGESIZE);
         }
         private void EnumEffects(uint startIndex = 0, uint FetchedSize = 0)
         {

@@ -4,7 +4,7 @@
  * dispose. The constructor subscribes first and then calls Load, which queues one parse request
  * per cached entry on the shared asset manager. Each parsed asset comes back through
  * request_OnProgressChanged and is appended. Save writes each child's GUID string into the cache,
- * and Load hands each stored string to the parser as EffectPath.
+ * and Load hands each stored string to the parser as EffectGuid.
  */
 using System;
 using System.Collections.Generic;
@@ -43,7 +43,7 @@ namespace VirtualCamera
             base.Dispose(disposing);
         }
 
-        public void RemvoeEffect(VideoEffectItemViewModel effect)
+        public void RemoveEffect(VideoEffectItemViewModel effect)
         {
             this.Children.Remove(effect);
         }
@@ -84,7 +84,7 @@ namespace VirtualCamera
                     EffectRequest request = new EffectRequest();
                     request.RequestType = RequestType.Parse;
                     request.OnProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(request_OnProgressChanged);
-                    request.Param = new ParseEffectParam { EffectPath = effect};
+                    request.Param = new ParseEffectParam { EffectGuid = effect};
                     _effectsManager.AddEffectRequest(request);
                 }
             }

@@ -13,10 +13,10 @@ namespace VirtualCamera
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            ObservableCollection<TreeViewItemModel> linkedList = value as ObservableCollection<TreeViewItemModel>;
-            if (linkedList != null)
+            ObservableCollection<TreeViewItemModel> children = value as ObservableCollection<TreeViewItemModel>;
+            if (children != null)
             {
-                return linkedList.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
+                return children.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
             }
             return Visibility.Collapsed;
         }
