@@ -4,7 +4,6 @@
  * whole element. The value given at construction is used only by the parameterless Save.
  */
 using System;
-using VirtualCamera.UICore;
 
 namespace VirtualCamera.UICore
 {

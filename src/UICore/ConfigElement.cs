@@ -140,9 +140,7 @@ namespace VirtualCamera.UICore
             reader.Read();
             while (reader.Read())
             {
-                // Retrieve node
-                XmlNodeType nType = reader.NodeType;
-                if (nType == XmlNodeType.Element)
+                if (reader.NodeType == XmlNodeType.Element)
                 {
                     Type itemType = null;
                     string itemName = reader.Name;
@@ -198,32 +196,32 @@ namespace VirtualCamera.UICore
             foreach (string name in originalKeys)
             {
                 writer.WriteStartElement(name);
-                Property value = _properties[name] as Property;
+                Property property = _properties[name] as Property;
 
                 string itemTypeStr = null;
                 string itemValueStr = null;
 
                 // If it was loaded from config, and never modified/get, thus it's still the same as its original
-                if (!string.IsNullOrEmpty(value.Type) && value.Value != null)
+                if (!string.IsNullOrEmpty(property.Type) && property.Value != null)
                 {
-                    itemTypeStr = value.Type;
-                    itemValueStr = value.Value;
+                    itemTypeStr = property.Type;
+                    itemValueStr = property.Value;
                 }
                 else
                 {
                     // The runtime type of the live object decides both the Type attribute and the
                     // converter.
-                    Type itemType = value.PropertyValue.GetType();
+                    Type itemType = property.PropertyValue.GetType();
                     // We don't output string's type names, because all text node are simply understood as strings by current codes
                     if (itemType != typeof(string))
                     {
                         itemTypeStr = itemType.FullName;
                         TypeConverter converter = TypeDescriptor.GetConverter(itemType);
-                        itemValueStr = converter.ConvertToString(null, CultureInfo.InvariantCulture, value.PropertyValue);
+                        itemValueStr = converter.ConvertToString(null, CultureInfo.InvariantCulture, property.PropertyValue);
                     }
                     else
                     {
-                        itemValueStr = value.PropertyValue as string;
+                        itemValueStr = property.PropertyValue as string;
                     }
                 }
                 if (itemTypeStr != null && itemTypeStr != typeof(string).FullName)
@@ -245,10 +243,10 @@ namespace VirtualCamera.UICore
             // existing child of the same name is removed first, so repeated saves replace the
             // group rather than duplicate it, and the new element goes after the root's other
             // children.
-            XmlNode VirtualCameraNode = doc.SelectSingleNode("VirtualCameraSettings");
-            if (VirtualCameraNode[Name] != null)
+            XmlNode rootNode = doc.SelectSingleNode("VirtualCameraSettings");
+            if (rootNode[Name] != null)
             {
-                VirtualCameraNode.RemoveChild(VirtualCameraNode[Name]);
+                rootNode.RemoveChild(rootNode[Name]);
             }
             XmlElement node = doc.CreateElement(Name);
 
@@ -275,7 +273,7 @@ namespace VirtualCamera.UICore
                 node.AppendChild(itemNode);
             }
 
-            VirtualCameraNode.AppendChild(node);
+            rootNode.AppendChild(node);
         }
     }
 }

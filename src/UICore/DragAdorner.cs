@@ -1,7 +1,7 @@
 /*
  * Shows a snapshot of one element as a rectangle that floats over another element during a drag.
  * The constructor paints a rectangle with a VisualBrush of the visual element, sizes it from that
- * element's DesiredSize and adds itself to the given adorner layer at once. Setting LefTopPoint
+ * element's DesiredSize and adds itself to the given adorner layer at once. Setting LeftTopPoint
  * asks the layer to update, and the layer then calls GetDesiredTransform again, which appends the
  * offset as a translation. Detach takes it off the layer. The rectangle is its only visual child.
  */
@@ -11,11 +11,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Input;
-using System.Windows.Media;
 using System.Windows.Shapes;
 
 
@@ -29,11 +26,11 @@ namespace VirtualCamera.UICore
         /// <summary>
         /// The brush-filled rectangle. It is the one child returned for every index.
         /// </summary>
-        Rectangle _adorneredRect;
+        Rectangle _adornedRect;
         AdornerLayer _adornerLayer;
         Point _leftTopPoint;
 
-        public DragAdorner(UIElement adornedElement, UIElement visualElement, AdornerLayer layer, double opaticy)
+        public DragAdorner(UIElement adornedElement, UIElement visualElement, AdornerLayer layer, double opacity)
             : base(adornedElement)
         {
             if (adornedElement == null)
@@ -50,20 +47,20 @@ namespace VirtualCamera.UICore
             this.IsHitTestVisible = false;
 		
             // Creates the adorned rectangle that will be displayed under the cursor while dragging
-            _adorneredRect = new Rectangle();
+            _adornedRect = new Rectangle();
             // DesiredSize is zero until the visual element has been measured, so callers must
             // measure it first or the snapshot has no size.
-            _adorneredRect.Width = visualElement.DesiredSize.Width;
-            _adorneredRect.Height = visualElement.DesiredSize.Height;
+            _adornedRect.Width = visualElement.DesiredSize.Width;
+            _adornedRect.Height = visualElement.DesiredSize.Height;
 
             VisualBrush visualBrush = new VisualBrush(visualElement);
             // Stretch.None draws the visual at its own size and does not scale it to fill the
             // rectangle.
             visualBrush.Stretch = Stretch.None;
 
-            this.Opacity = opaticy;
+            this.Opacity = opacity;
 
-            _adorneredRect.Fill = visualBrush;
+            _adornedRect.Fill = visualBrush;
 
             _adornerLayer = layer;
             // The adorner is visible as soon as it is built, and it stays until Detach is called.
@@ -74,7 +71,7 @@ namespace VirtualCamera.UICore
         /// <summary>
         /// The offset point to the TopLeft of the Cursor point
         /// </summary>
-        public Point LefTopPoint
+        public Point LeftTopPoint
         {
             get
             {
@@ -115,31 +112,31 @@ namespace VirtualCamera.UICore
         {
             // The rectangle is arranged at the origin. Its place on screen comes only from the
             // transform.
-            _adorneredRect.Arrange(new Rect(finalSize));
+            _adornedRect.Arrange(new Rect(finalSize));
             return finalSize;
         }
 
         protected override Size MeasureOverride(Size constraint)
         {
-            _adorneredRect.Measure(constraint);
-            return _adorneredRect.DesiredSize;
+            _adornedRect.Measure(constraint);
+            return _adornedRect.DesiredSize;
         }
 
         protected override Visual GetVisualChild(int index)
         {
-            return _adorneredRect;
+            return _adornedRect;
         }
 
         /// <summary>
         /// The base transform comes first and the offset is added after it, so the offset is in the
-        /// adorned element's space. For example, LefTopPoint (30, -10) draws the snapshot 30 right
+        /// adorned element's space. For example, LeftTopPoint (30, -10) draws the snapshot 30 right
         /// of and 10 above the adorned element's top-left corner.
         /// </summary>
         public override GeneralTransform GetDesiredTransform(GeneralTransform transform)
         {
             GeneralTransformGroup result = new GeneralTransformGroup();
             result.Children.Add(base.GetDesiredTransform(transform));
-            result.Children.Add(new TranslateTransform(LefTopPoint.X, LefTopPoint.Y));
+            result.Children.Add(new TranslateTransform(LeftTopPoint.X, LeftTopPoint.Y));
             return result;
         }
 

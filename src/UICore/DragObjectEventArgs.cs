@@ -5,17 +5,17 @@ namespace VirtualCamera.UICore
 {
     public class DragObjectEventArgs : System.EventArgs
     {
-        private FrameworkElement _dragOjbect;
+        private FrameworkElement _dragObject;
         private Point _startPoint;
         public DragObjectEventArgs(FrameworkElement dragObject, Point startPoint)
         {
-            _dragOjbect = dragObject;
+            _dragObject = dragObject;
             _startPoint = startPoint;
         }
 
         public FrameworkElement DragObject
         {
-            get { return _dragOjbect; }
+            get { return _dragObject; }
         }
 
         public Point StartPoint

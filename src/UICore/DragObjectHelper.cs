@@ -40,7 +40,7 @@ namespace VirtualCamera.UICore
             DependencyProperty.RegisterAttached("DragObjectHandler", typeof(IDragObjectHandler), typeof(DragObjectHelper),
                                                 new FrameworkPropertyMetadata(null, OnPropertyChanged));
 
-        public static IDragObjectHandler GetDragObjectHandlerr(DependencyObject d)
+        public static IDragObjectHandler GetDragObjectHandler(DependencyObject d)
         {
             return (IDragObjectHandler)d.GetValue(DragObjectHandlerProperty);
         }
@@ -122,7 +122,7 @@ namespace VirtualCamera.UICore
             {
                 _adorner = _handler.DragAdorner;
             }
-            _adorner.LefTopPoint = this._handler.RelativeOffset;
+            _adorner.LeftTopPoint = this._handler.RelativeOffset;
         }
 
         private void target_GiveFeedback(object sender, GiveFeedbackEventArgs e)
@@ -170,8 +170,8 @@ namespace VirtualCamera.UICore
         {
             if (this._isButtonPressed)
             {
-                if (Math.Abs((double)(this._startPoint.X - point.X)) > SystemParameters.MinimumHorizontalDragDistance ||
-                    Math.Abs((double)(this._startPoint.Y - point.Y)) > SystemParameters.MinimumVerticalDragDistance)
+                if (Math.Abs(this._startPoint.X - point.X) > SystemParameters.MinimumHorizontalDragDistance ||
+                    Math.Abs(this._startPoint.Y - point.Y) > SystemParameters.MinimumVerticalDragDistance)
                 {
                     this._isButtonPressed = false;
                     if (Mouse.Captured != null && Mouse.Captured != element)

@@ -10,7 +10,7 @@ namespace VirtualCamera.UICore
     {
         public event OnHotkeyEventHandeler OnHotKey;
 
-        Hashtable KeyPair = new Hashtable();
+        Hashtable _hotKeys = new Hashtable();
 
         public HotKeyManager()
         {
@@ -23,41 +23,41 @@ namespace VirtualCamera.UICore
 
         public bool AddHotKey(Window win, HotKey.ModifiedKeys control, Keys key)
         {
-            int hash = (int)control  + ((int)key * 1000);
-            if (KeyPair.ContainsKey(hash))
+            int id = (int)control  + ((int)key * 1000);
+            if (_hotKeys.ContainsKey(id))
                 return false;
 
-            HotKey hot = new HotKey(win, control, key);
-            hot.OnHotKey += new HotKey.OnHotkeyEventHandeler(hotKey_OnHotKey);
-            KeyPair.Add(hash, hot);
+            HotKey hotKey = new HotKey(win, control, key);
+            hotKey.OnHotKey += new HotKey.OnHotkeyEventHandeler(hotKey_OnHotKey);
+            _hotKeys.Add(id, hotKey);
             return true;
         }
 
         public bool RemoveHotKey(HotKey.ModifiedKeys control, Keys key)
         {
-            int hash = (int)control + ((int)key * 1000);
-            if (!KeyPair.ContainsKey(hash))
+            int id = (int)control + ((int)key * 1000);
+            if (!_hotKeys.ContainsKey(id))
                 return false;
 
-            ((HotKey)KeyPair[hash]).UnregisterHotKey();
-            ((HotKey)KeyPair[hash]).OnHotKey -= new HotKey.OnHotkeyEventHandeler(hotKey_OnHotKey);
-            KeyPair.Remove(hash);
+            ((HotKey)_hotKeys[id]).UnregisterHotKey();
+            ((HotKey)_hotKeys[id]).OnHotKey -= new HotKey.OnHotkeyEventHandeler(hotKey_OnHotKey);
+            _hotKeys.Remove(id);
             return true;
         }
 
         public void Clear()
         {
-            foreach (int hash in KeyPair.Keys)
-                ((HotKey)KeyPair[hash]).OnHotKey -= new HotKey.OnHotkeyEventHandeler(hotKey_OnHotKey);
+            foreach (int id in _hotKeys.Keys)
+                ((HotKey)_hotKeys[id]).OnHotKey -= new HotKey.OnHotkeyEventHandeler(hotKey_OnHotKey);
 
-            KeyPair.Clear();
+            _hotKeys.Clear();
         }
 
         void hotKey_OnHotKey(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
             if (OnHotKey != null)
             {
-                HotKey hotKey = KeyPair[wParam.ToInt32()] as HotKey;
+                HotKey hotKey = _hotKeys[wParam.ToInt32()] as HotKey;
 
                 if (hotKey != null)
                 {

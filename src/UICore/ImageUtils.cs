@@ -72,8 +72,7 @@ namespace VirtualCamera.UICore
             stream.Stat(out stat, 0);
             byte[] buffer = new byte[stat.cbSize];
             stream.Read(buffer, (int)stat.cbSize, IntPtr.Zero);
-            MemoryStream stm = new MemoryStream(buffer);
-            return BitmapFrame.Create(stm);
+            return BitmapFrame.Create(new MemoryStream(buffer));
         }
 
         /// <summary>

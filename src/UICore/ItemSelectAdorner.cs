@@ -11,7 +11,7 @@ namespace VirtualCamera.UICore
         Point _startPoint;
         Point _endPoint;
 
-        public ItemSelectAdorner(UIElement adorneredElement) : base(adorneredElement)
+        public ItemSelectAdorner(UIElement adornedElement) : base(adornedElement)
         {
         }
 

@@ -52,7 +52,7 @@ namespace VirtualCamera.UICore
             /// <summary>
             /// Elapsed seconds since Start, raised by one on each tick and cleared only by Stop.
             /// </summary>
-            private int _escapedTime;
+            private int _elapsedTime;
             public RecordWindow()
             {
                 _timer = new WinForms.Timer();
@@ -75,13 +75,13 @@ namespace VirtualCamera.UICore
                 {
                     _timer.Stop();
                 }
-                _escapedTime = 0;
+                _elapsedTime = 0;
 
             }
 
             void _timer_Tick(object sender, EventArgs e)
             {
-                _escapedTime++;
+                _elapsedTime++;
                 // Invalidate queues a repaint, so OnPaint redraws the label with the new count.
                 this.Invalidate();
             }
@@ -90,7 +90,7 @@ namespace VirtualCamera.UICore
             protected override void OnPaint(WinForms.PaintEventArgs e)
             {
                 System.Drawing.Brush brush = System.Drawing.Brushes.Red;
-                int nValue = _escapedTime;
+                int nValue = _elapsedTime;
                 int nHour = 0;
                 int nMin = 0;
                 int nSec = 0;
