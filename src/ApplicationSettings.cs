@@ -478,7 +478,6 @@ namespace VirtualCamera
                 XmlTextReader r = new XmlTextReader(reader);
                 r.XmlResolver = null;
                 ApplicationSettings result = s.Deserialize(r) as ApplicationSettings;
-                reader.Close();
                 return result;
             }
 		    catch(Exception e)

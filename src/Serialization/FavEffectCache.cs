@@ -32,7 +32,6 @@ namespace VirtualCamera.Serialization
                 XmlSerializer xml = new XmlSerializer(typeof(FavEffectCache));
                 reader = new FileStream(ApplicationSettings.AppDataFolder + "\\FavEffects.xml", System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 FavEffectCache cache = xml.Deserialize(reader) as FavEffectCache;
-                reader.Close();
                 return cache;
             }
             catch (System.Exception)

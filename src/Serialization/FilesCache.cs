@@ -65,7 +65,6 @@ namespace VirtualCamera.Serialization
                 stream = new FileStream(ApplicationSettings.AppDataFolder + @"\Files.xml", FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 FilesCache cache = xmlSeri.Deserialize(stream) as FilesCache;
-                stream.Close();
                 return cache;
             }
             catch (Exception)

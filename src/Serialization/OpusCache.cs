@@ -87,7 +87,6 @@ namespace VirtualCamera.Serialization
                 stream = new FileStream(ApplicationSettings.AppDataFolder + "\\" + "OpusFiles.xml",
                     FileMode.Open, FileAccess.Read, FileShare.Read);
                 OpusCache cache = s.Deserialize(stream) as OpusCache;
-                stream.Close();
                 return cache;
             }
             catch (Exception) { }

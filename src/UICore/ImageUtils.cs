@@ -102,7 +102,6 @@ namespace VirtualCamera.UICore
                 // The bytes go to the file as the stream holds them, with no decoding or
                 // re-encoding.
                 fileStream.Write(buffer, 0, (int)stat.cbSize);
-                fileStream.Close();
             }
             finally
             {
